@@ -1,0 +1,55 @@
+using System;
+using System.Web;
+using System.Web.UI;
+using System.Web.UI.WebControls;
+using System.Web.UI.HtmlControls;
+
+using DataAccess.Repository.Interface;
+using DataAccess.Repository;
+
+namespace KPI
+{
+    public partial class DynamicWorkDetail : BasePage
+    {
+        public int wnid
+        {
+            get
+            {
+                return CommonHelper.QueryStringInt("wnid");
+            }
+        }
+
+        private IDynamicWorkRepository ipd = new DynamicWorkRepository();
+
+        protected void Page_Load(object sender, EventArgs e)
+        {
+            if (!IsPostBack)
+            {
+                DataAccess.Models.LoginUserInfo luif = KPISiteContext.Current.CurrentUser;
+                if (luif != null && luif.RoleName=="administrators")
+                {
+                    btnEdit.Visible = true; 
+                }
+                DataAccess.Models.WorkNews dtlwn = ipd.GetDetailWorkNews(wnid);
+                if (dtlwn != null)
+                {
+                    lbTitle.Text = dtlwn.WorkNewsTitle;
+                    LbAddtime.Text = dtlwn.WorkNewsAddTime.Value.ToString("yyyy-MM-dd HH:mm");
+                    PanelDetail.InnerHtml = dtlwn.WorkNewsContent;
+                }
+            }
+
+        }
+
+        protected void btnReturn_Click(object sender, EventArgs e)
+        {
+          
+            Response.Redirect("~/DynamicWorksList.aspx");
+        }
+
+        protected void btnEdit_Click(object sender, EventArgs e)
+        {
+            Response.Redirect("~/AddDynamicWork.aspx?id=" + wnid);
+        }
+    }
+}

@@ -1,0 +1,93 @@
+using System;
+using System.Collections.Generic;
+using System.Web;
+using System.Web.UI;
+using System.Web.UI.WebControls;
+using System.Web.UI.HtmlControls;
+using DataAccess;
+using DataAccess.Models;
+using DataAccess.Repository.Interface;
+using DataAccess.Repository;
+
+namespace KPI
+{
+    public partial class DynamicWorksList : BasePage
+    {
+        IDynamicWorkRepository ipd= new DynamicWorkRepository();
+        protected void Page_Load(object sender, EventArgs e)
+        {
+            if (!Page.IsPostBack)
+            {
+                LoginUserInfo TheCurrentLoginUser = KPISiteContext.Current.CurrentUser;
+                if (null != TheCurrentLoginUser && TheCurrentLoginUser.RoleName == "administrators")
+                {
+                    btnDeleteSelected.Visible = true;
+                }
+                BindDatePolicyDocuments(null, 1, 0, 0);
+            }
+        }
+
+        private void BindDatePolicyDocuments(string keys, int pageindex, int PageCount, int rowCount)
+        {
+            RPPolicyDocumentsList.DataSource = ipd.GetWorkNewsListPageing(keys, 20, pageindex, out PageCount, out rowCount);
+            RPPolicyDocumentsList.DataBind();
+            PageingPar(pageindex, PageCount, rowCount);
+        }
+
+        private void PageingPar(int pageindex, int PageCount, int rowCount)
+        {
+            PageControlPD.PageIndex = pageindex;
+            PageControlPD.PageCount = PageCount;
+            PageControlPD.rowcount = rowCount;
+            Literal lTotalRecords = PageControlPD.FindControl("lTotalRecords") as Literal;
+            lTotalRecords.Text = "总记录: " + rowCount;
+            Literal lPageIndex = PageControlPD.FindControl("lPageIndex") as Literal;
+            lPageIndex.Text = pageindex.ToString();
+            Literal lPageCount = PageControlPD.FindControl("lPageCount") as Literal;
+            lPageCount.Text = PageCount.ToString();
+        }
+
+       
+
+        protected void PageControlPD_Indexchange(object sender, EventArgs e)
+        {
+            BindDatePolicyDocuments(string.IsNullOrWhiteSpace(txttitle.Text.Trim()) ? null : txttitle.Text.Trim(), PageControlPD.PageIndex, 0, 0);
+        }
+
+        protected void btnSearch_Click(object sender, EventArgs e)
+        {
+            BindDatePolicyDocuments(string.IsNullOrWhiteSpace(txttitle.Text.Trim()) ? null : txttitle.Text.Trim(), 1, 0, 0);
+        }
+
+        protected void btnDeleteSelected_Click(object sender, EventArgs e)
+        {
+            List<int> totalToBeDeleted = new List<int>();
+            int rowcount = RPPolicyDocumentsList.Items.Count;
+            if (rowcount > 0)
+            {
+                for (int i = 0; i < RPPolicyDocumentsList.Items.Count; i++)
+                {
+                    CheckBox cbktb = (CheckBox)RPPolicyDocumentsList.Items[i].FindControl("chbSelect");
+                    if (cbktb.Checked)
+                    {
+                        int itemID = Convert.ToInt32(cbktb.Attributes["rel"]);
+                        totalToBeDeleted.Add(itemID);
+                    }
+                }
+            }
+
+            if (totalToBeDeleted.Count > 0)
+            {
+                if (ipd.DeleteWorkNews(totalToBeDeleted))
+                {
+                    BindDatePolicyDocuments(null, 1, 0, 0);
+                    ShowMessage("删除成功.");
+                }
+                else
+                {
+                    ShowMessage("删除时遇到错误,请稍后再试或联系管理员.", true);
+                }
+            }
+        }
+    }
+}

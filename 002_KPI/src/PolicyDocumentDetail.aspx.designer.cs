@@ -1,0 +1,9 @@
+namespace KPI {
+    public partial class PolicyDocumentsDetail {
+        protected global::System.Web.UI.WebControls.Button btnReturn;
+        protected global::System.Web.UI.WebControls.Button btnEdit;
+        protected global::System.Web.UI.WebControls.Label lbTitle;
+        protected global::System.Web.UI.WebControls.Label LbAddtime;
+        protected global::System.Web.UI.HtmlControls.HtmlGenericControl PanelDetail;
+    }
+}

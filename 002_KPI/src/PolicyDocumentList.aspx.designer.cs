@@ -1,0 +1,17 @@
+namespace KPI
+{
+    public partial class PolicyDocumentsList
+    {
+        protected global::KPI.Controls.Messages Messages1;
+
+        protected global::System.Web.UI.WebControls.TextBox txttitle;
+
+        protected global::System.Web.UI.WebControls.Button btnSearch;
+
+        protected global::System.Web.UI.WebControls.Button btnDeleteSelected;
+
+        protected global::KPI.Controls.PageingControl PageControlPD;
+
+        protected global::System.Web.UI.WebControls.Repeater RPPolicyDocumentsList;
+    }
+}

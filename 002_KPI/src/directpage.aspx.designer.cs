@@ -1,0 +1,6 @@
+namespace KPI {
+    public partial class directpage {
+        protected global::System.Web.UI.HtmlControls.HtmlHead Head1;
+        protected global::System.Web.UI.HtmlControls.HtmlForm form1;
+    }
+}
