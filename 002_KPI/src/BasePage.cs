@@ -39,7 +39,7 @@ namespace KPI
         /// </summary>
         /// <param name="msg"></param>
         /// <param name="isError"></param>
-        public void ShowMessage(string msg, bool isError)
+        public void ShowMessage(string msg, bool isError = false)
         {
             if (isError)
             {

@@ -140,7 +140,7 @@ namespace KPI
             return result;
         }
 
-        [WebMethod]
+        [WebMethod(EnableSession = true)]
         public bool KPIModificationRequest(int id)
         {
             bool result = false;
@@ -204,7 +204,7 @@ namespace KPI
             return result;
         }
 
-        [WebMethod]
+        [WebMethod(EnableSession = true)]
         public bool KPIProgressModificationRequest(int id)
         {
             bool result = false;

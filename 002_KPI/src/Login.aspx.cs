@@ -34,7 +34,7 @@ namespace KPI
                 using (UserRepository userRepository = new UserRepository())
                 {
                     string message = string.Empty;
-                    DataAccess.Models.User theUser = userRepository.ValidUserAndGetUser(userName, password, ref message);
+                    DataAccess.Models.User theUser = userRepository.ValidUserAndGetUser(userName, password, out message);
                     if (theUser != null)
                     {
                         DataAccess.Models.LoginUserInfo loginUserInfo = new DataAccess.Models.LoginUserInfo

@@ -119,7 +119,7 @@ namespace KPI
             }
         }
 
-        protected void Page_UnLoad(object sender, EventArgs e)
+        protected void Page_Unload(object sender, EventArgs e)
         {
             string currentUserName = this.TheCurrentLoginUser.UserName;
             if (TheMailMeessage != null && !string.IsNullOrWhiteSpace(currentUserName))

@@ -46,7 +46,7 @@ namespace DataAccess.Repository
             {
                 try
                 {
-                    _KPIDBContext.Entry(wn).State = System.Data.EntityState.Modified;
+                    _KPIDBContext.Entry(wn).State = System.Data.Entity.EntityState.Modified;
                     _KPIDBContext.SaveChanges();
                     Result = true;
                 }

@@ -90,7 +90,7 @@ namespace DataAccess.Repository
             {
                 try
                 {
-                    _KPIDBContext.Entry(p).State = System.Data.EntityState.Modified;
+                    _KPIDBContext.Entry(p).State = System.Data.Entity.EntityState.Modified;
                     _KPIDBContext.SaveChanges();
                     Result = true;
                 }

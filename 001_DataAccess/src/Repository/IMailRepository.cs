@@ -1,4 +1,5 @@
 using DataAccess.Models;
+using System;
 using System.Collections.Generic;
 namespace DataAccess.Repository
 {
@@ -10,7 +11,7 @@ namespace DataAccess.Repository
     /// takes the read state as an int rather than a bool, and GetUnReadMailCount counts only the
     /// named user's inbox.
     /// </summary>
-    public interface IMailRepository
+    public interface IMailRepository : IDisposable
     {
         /// <summary>
         /// 创建一条信息数据
@@ -87,5 +88,15 @@ namespace DataAccess.Repository
         /// <param name="userName"></param>
         /// <returns></returns>
         int GetUnReadMailCount(string userName);
+
+        /// <summary>
+        /// 获取用户已发送邮件(或草稿)的分页列表
+        /// </summary>
+        List<MailMessage> GetSendedMailList(string userName, int pageIndex, int pageSize, out int totalRecords, bool drafts = false);
+
+        /// <summary>
+        /// 删除用户已发送的一组邮件(或草稿)
+        /// </summary>
+        bool DeleteSendMail(List<int> lstIDs, string userName);
     }
 }

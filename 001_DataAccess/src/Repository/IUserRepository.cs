@@ -1,4 +1,5 @@
 using DataAccess.Models;
+using System;
 using System.Collections.Generic;
 namespace DataAccess.Repository
 {
@@ -9,7 +10,7 @@ namespace DataAccess.Repository
     /// the user together with groups, and document recipients can be looked up by department id or
     /// by a list of group ids.
     /// </summary>
-    public interface IUserRepository
+    public interface IUserRepository : IDisposable
     {
         /// <summary>
         /// 验证用户名与密码是否有效

@@ -24,7 +24,7 @@ namespace KPI.Controls
             int pagecount=0, totalrecords=0;
             // Fetches only the first page of 8 documents; the pagecount and totalrecords it
             // returns are not used.
-            IList<DataAccess.Models.PolicyDocuments> templist = pdRepository.GetPolicyDocumentsListPageing(null, 8, 1, ref pagecount, ref totalrecords);
+            IList<DataAccess.Models.PolicyDocuments> templist = pdRepository.GetPolicyDocumentsListPageing(null, 8, 1, out pagecount, out totalrecords);
             if (templist != null && templist.Count > 0)
             {
                 foreach (var item in templist)

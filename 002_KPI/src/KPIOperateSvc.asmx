@@ -1,0 +1,1 @@
+<%@ WebService Language="C#" CodeBehind="KPIOperateSvc.asmx.cs" Class="KPI.KPIOperateSvc" %>

@@ -1,0 +1,47 @@
+using System.Collections.Generic;
+using Xunit;
+
+namespace KPI.Tests
+{
+    [Collection("site")]
+    public class SignInTests
+    {
+        private readonly SiteFixture _Site;
+
+        public SignInTests(SiteFixture site)
+        {
+            _Site = site;
+        }
+
+        public static KpiClient SignIn(SiteFixture site, string userName, string password)
+        {
+            KpiClient client = new KpiClient(site);
+            client.Get("Login.aspx");
+            client.PostBack(new Dictionary<string, string>
+            {
+                { "ctl00$MainContent$txtUserName", userName },
+                { "ctl00$MainContent$txtPwd", password }
+            }, "ctl00$MainContent$btnLogin");
+            return client;
+        }
+
+        [Fact]
+        public void SignInRecordsTheLoginAndWrongPasswordOrNameIsRefused()
+        {
+            using (KpiClient client = SignIn(_Site, "super", "super123"))
+            {
+                Assert.EndsWith("/Index.aspx", client.Url);
+                Assert.Contains("当前用户: super", client.Html);
+                Assert.Equal("127.0.0.1", _Site.Sql("SELECT LastLoginIP FROM `User` WHERE UserName='super'"));
+            }
+            using (KpiClient client = SignIn(_Site, "super", "wrong"))
+            {
+                Assert.Contains("showError('密码不正确')", client.Html);
+            }
+            using (KpiClient client = SignIn(_Site, "nobody", "wrong"))
+            {
+                Assert.Contains("showError('用户名不存在')", client.Html);
+            }
+        }
+    }
+}
