@@ -26,7 +26,7 @@
         </ol>
     </div>
     <div id="contentforvisitors" runat="server" visible="false" class="readonly">
-        <h3>浏览用户</h3>
+        <h3>督查用户和浏览用户</h3>
         <ol>
             <li>首页中可浏览各单位今年的KPI、工作动态和政策文档.</li>
             <li>督查用户可在"KPI"中查看各单位的KPI列表和历史数据, 并可在页面顶部"修改密码".</li>

@@ -6,7 +6,7 @@
 </asp:Content>
 <asp:Content ID="Content2" ContentPlaceHolderID="MainContent" runat="server">
     <uc:Messages ID="Messages1" runat="server" />
-    <div id="groupnavpanel" runat="server" style="float: left; width: 220px;">
+    <div id="groupnavpanel" runat="server" style="float: left; width: 220px; margin-right: 15px;">
         <div class="box">
             <div class="boxtitle">单位导航</div>
             <div class="boxbody">
