@@ -101,7 +101,7 @@ namespace KPI {
                         }
                         
                         foreach (GroupCategory gcTemp in listVaildCategories) {
-                            ListItem item = new ListItem("--------" + gcTemp.GroupCategoryName + "--------", gcTemp.GroupCategoryID.ToString());
+                            ListItem item = new ListItem("--------" + gcTemp.GroupCategoryName + "--------", (-gcTemp.GroupCategoryID).ToString()); // 负值, 与单位的ID区分
                             ddlGroups.Items.Add(item);
                             foreach (Group gTemp in listAllGroups) {
                                 if (gTemp.TheGroupCategory.GroupCategoryID == gcTemp.GroupCategoryID) {
@@ -134,7 +134,7 @@ namespace KPI {
                 returnList = _GroupRepository.GetGroupWithKPIAndProgressByGroupCategory(0);
             }
             else if (this.ddlGroups.SelectedItem.Text.Contains("---")) {
-                int gcid = int.Parse(this.ddlGroups.SelectedValue);
+                int gcid = -int.Parse(this.ddlGroups.SelectedValue);
                 returnList = _GroupRepository.GetGroupWithKPIAndProgressByGroupCategory(gcid);
             }
             else {
@@ -211,7 +211,9 @@ namespace KPI {
                         }
                     }
                 }
-                sheet.AddMergedRegion(new CellRangeAddress(1, rowIndex, 0, 0));
+                if (rowIndex > 1) {
+                    sheet.AddMergedRegion(new CellRangeAddress(1, rowIndex, 0, 0));
+                }
                 sheet.SetColumnWidth(2, 16640);
                 sheet.SetColumnWidth(3, 16640);
             }  

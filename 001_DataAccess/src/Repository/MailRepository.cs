@@ -87,9 +87,12 @@ namespace DataAccess.Repository
                 .Skip((Math.Max(pageIndex, 1) - 1) * pageSize).Take(pageSize).ToList();
         }
 
+        /// <summary>
+        /// 邮件以不跟踪的方式读取, 调用者对它的修改只经UpdateMail保存
+        /// </summary>
         public MailMessage GetTheMailMessage(int id)
         {
-            return _KPIDBContext.MailMessages.Find(id);
+            return _KPIDBContext.MailMessages.AsNoTracking().FirstOrDefault(m => m.MailID == id);
         }
 
         public bool DeleteOutboxMail(List<int> lstIDs)
