@@ -79,7 +79,7 @@ namespace KPI
         {
             Response.Redirect("~/KPIList.aspx");
         }
-        protected void Page_UnLoad(object sender, EventArgs e)
+        protected void Page_Unload(object sender, EventArgs e)
         {
             if (_KPIRepository != null)
             {

@@ -81,7 +81,7 @@ namespace KPI
                 theGroupKPIs.TheGroup = theGroup;
             }
         }
-        protected void Page_UnLoad(object sender, EventArgs e)
+        protected void Page_Unload(object sender, EventArgs e)
         {
             if (_GroupRepository != null)
             {

@@ -65,7 +65,7 @@ namespace KPI {
                 tgk.TheGroup = temp;
             }
         }
-        protected void Page_UnLoad(object sender, EventArgs e) {
+        protected void Page_Unload(object sender, EventArgs e) {
             if (_GroupRepository != null) {
                 _GroupRepository.Dispose();
             }

@@ -74,7 +74,7 @@ namespace KPI {
         protected void Page_PreRender(object sender, EventArgs e) {
             this.BindData();
         }
-        protected void Page_UnLoad(object sender, EventArgs e) {
+        protected void Page_Unload(object sender, EventArgs e) {
             if (_GroupRepository != null) {
                 _GroupRepository.Dispose();
             }

@@ -10,7 +10,7 @@ namespace KPI
     public partial class MailDraft : BasePage
     {
         /// <summary>
-        /// Created on first use and disposed in Page_UnLoad, so one repository serves the whole
+        /// Created on first use and disposed in Page_Unload, so one repository serves the whole
         /// request.
         /// </summary>
         private IMailRepository _MailRepository;
@@ -289,7 +289,7 @@ namespace KPI
             }
         }
 
-        protected void Page_UnLoad(object sender, EventArgs e)
+        protected void Page_Unload(object sender, EventArgs e)
         {
             // Disposes the repository only if this request created it.
             if (_MailRepository != null)

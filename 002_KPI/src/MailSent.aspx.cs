@@ -10,7 +10,7 @@ namespace KPI
     public partial class MailSent : BasePage
     {
         /// <summary>
-        /// Created on first use and disposed in Page_UnLoad, one per request.
+        /// Created on first use and disposed in Page_Unload, one per request.
         /// </summary>
         private IMailRepository _MailRepository;
         /// <summary>
@@ -282,7 +282,7 @@ namespace KPI
             }
         }
 
-        protected void Page_UnLoad(object sender, EventArgs e)
+        protected void Page_Unload(object sender, EventArgs e)
         {
             // Disposes the repository only if this request created it.
             if (_MailRepository != null)

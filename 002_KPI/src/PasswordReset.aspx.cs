@@ -31,7 +31,7 @@ namespace KPI {
         protected void Page_Load(object sender, EventArgs e) {
 
         }
-        protected void Page_UnLoad(object sender, EventArgs e) {
+        protected void Page_Unload(object sender, EventArgs e) {
             if (_UserRepository != null) {
                 _UserRepository.Dispose();
             }

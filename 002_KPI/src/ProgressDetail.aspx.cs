@@ -125,7 +125,7 @@ namespace KPI
             }
         }
 
-        protected void Page_UnLoad(object sender, EventArgs e)
+        protected void Page_Unload(object sender, EventArgs e)
         {
             if (this._KPIRepository != null)
             {

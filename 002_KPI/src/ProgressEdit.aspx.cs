@@ -133,7 +133,7 @@ namespace KPI {
                 BindData();
             }
         }
-        protected void Page_UnLoad(object sender, EventArgs e) {
+        protected void Page_Unload(object sender, EventArgs e) {
             if (_KPIRepository != null) {
                 _KPIRepository.Dispose();
             }

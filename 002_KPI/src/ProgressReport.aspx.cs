@@ -182,7 +182,7 @@ namespace KPI
             Response.Redirect("~/KPIList.aspx?groupid=" + this.TheKPI.GroupID.ToString());
         }
 
-        protected void Page_UnLoad(object sender, EventArgs e)
+        protected void Page_Unload(object sender, EventArgs e)
         {
             if (this._KPIProgressRepository != null)
             {

@@ -124,7 +124,7 @@ namespace KPI
         {
             this.Response.Redirect("~/MailInbox.aspx");
         }
-        protected void Page_UnLoad(object sender, EventArgs e)
+        protected void Page_Unload(object sender, EventArgs e)
         {
             if (CKEditorMailContent != null)
             {

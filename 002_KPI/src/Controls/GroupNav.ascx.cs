@@ -13,7 +13,7 @@ namespace KPI.Controls
     public partial class GroupNav : System.Web.UI.UserControl
     {
         /// <summary>
-        /// Created only when the cache has to be filled, and disposed in Page_UnLoad.
+        /// Created only when the cache has to be filled, and disposed in Page_Unload.
         /// </summary>
         private IGroupRepository _GroupRepository;
         private List<Group> _listGroups;
@@ -133,7 +133,7 @@ namespace KPI.Controls
             }
         }
 
-        protected void Page_UnLoad(object sender, EventArgs e)
+        protected void Page_Unload(object sender, EventArgs e)
         {
             if (_GroupRepository != null)
             {

@@ -56,7 +56,7 @@ namespace KPI.Controls
                 hfGroupID.Value = theGroup.GroupID.ToString();
             }
         }
-        protected void Page_UnLoad(object sender, EventArgs e)
+        protected void Page_Unload(object sender, EventArgs e)
         {
             if (_GroupRepository != null)
             {
