@@ -4,7 +4,6 @@ using System.Linq;
 using System.Net;
 using System.Net.Http;
 using System.Text.RegularExpressions;
-using System.Web;
 
 namespace KPI.Tests
 {
@@ -82,14 +81,14 @@ namespace KPI.Tests
 
         private string FormAction()
         {
-            string action = HttpUtility.HtmlDecode(Regex.Match(Html, "<form[^>]*action=\"([^\"]*)\"").Groups[1].Value);
+            string action = WebUtility.HtmlDecode(Regex.Match(Html, "<form[^>]*action=\"([^\"]*)\"").Groups[1].Value);
             return new Uri(new Uri(Url), action).ToString();
         }
 
         private static string Attr(string tag, string name)
         {
             Match m = Regex.Match(tag, "\\s" + name + "=\"([^\"]*)\"");
-            return m.Success ? HttpUtility.HtmlDecode(m.Groups[1].Value) : null;
+            return m.Success ? WebUtility.HtmlDecode(m.Groups[1].Value) : null;
         }
 
         public void Dispose()

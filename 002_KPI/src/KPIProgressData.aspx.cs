@@ -141,6 +141,7 @@ namespace KPI {
                 int groupid = int.Parse(this.ddlGroups.SelectedValue);
                 Group temp = _GroupRepository.GetTheGroup(groupid);
                 if (temp != null) {
+                    temp.ListKPIs = temp.ListKPIs.Where(k => k.TheYear == DateTime.Now.Year).ToList(); // 只取本年度的KPI
                     returnList.Add(temp);
                 }
             }
