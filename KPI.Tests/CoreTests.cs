@@ -16,16 +16,14 @@ namespace KPI.Tests
         [Fact]
         public void PortalEntrySignsInDocumentReceiversAsUnitAdministratorsAndOthersAsVisitors()
         {
-            using (KpiClient client = new KpiClient(_Site))
+            using (KpiClient client = SignInTests.Portal(_Site, "unit2"))
             {
-                client.Get("directpage.aspx?username=unit2");
                 Assert.EndsWith("/Index.aspx", client.Url);
                 Assert.Contains("CreateKPI.aspx", client.Html);
                 Assert.Contains("单位: 市财政局", client.Html);
             }
-            using (KpiClient client = new KpiClient(_Site))
+            using (KpiClient client = SignInTests.Portal(_Site, "visitor2"))
             {
-                client.Get("directpage.aspx?username=visitor2");
                 Assert.DoesNotContain("CreateKPI.aspx", client.Html);
                 Assert.DoesNotContain("MailInbox.aspx", client.Html);
                 client.Get("KPIList.aspx");
@@ -63,9 +61,8 @@ namespace KPI.Tests
             {
                 Assert.EndsWith("/Index.aspx", client.Url);
             }
-            using (KpiClient client = new KpiClient(_Site))
+            using (KpiClient client = SignInTests.Portal(_Site, "unit2"))
             {
-                client.Get("directpage.aspx?username=unit2");
                 client.Get("PasswordReset.aspx");
                 Assert.DoesNotContain("PasswordReset.aspx", client.Url);
             }

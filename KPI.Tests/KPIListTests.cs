@@ -17,22 +17,10 @@ namespace KPI.Tests
             _Site = site;
         }
 
-        private KpiClient Portal(string userName)
-        {
-            KpiClient client = new KpiClient(_Site);
-            client.Get("directpage.aspx?username=" + userName);
-            return client;
-        }
-
         private int NewKPI(int group, string content, string state, string finish = "MAKEDATE(YEAR(NOW())+1,1) - INTERVAL 1 SECOND")
         {
             return int.Parse(_Site.Sql("INSERT INTO KPI (GroupID, KPIContent, ActionPlans, StartTime, FinishTime, CurrentState, KPIAddTime, TheYear, CreateUserName) VALUES ("
                 + group + ", '" + content + "', '计划', MAKEDATE(YEAR(NOW()),1), " + finish + ", '" + state + "', NOW(), YEAR(NOW()), 'unit" + group + "'); SELECT LAST_INSERT_ID();"));
-        }
-
-        private int Count(string sql)
-        {
-            return int.Parse(_Site.Sql("SELECT COUNT(*) FROM " + sql));
         }
 
         private static void Succeeds(KpiClient client, string method, string json)
@@ -46,7 +34,7 @@ namespace KPI.Tests
         {
             NewKPI(4, "列表首页甲", "review_approved");
             NewKPI(5, "列表首页乙", "review_approved");
-            using (KpiClient visitor = Portal("visitor4"))
+            using (KpiClient visitor = SignInTests.Portal(_Site, "visitor4"))
             {
                 string html = visitor.Get("Index.aspx");
                 Assert.Contains("东城区人民政府", html);
@@ -66,14 +54,14 @@ namespace KPI.Tests
         public void UnitAdminLandsOnHisOwnGroupAndVisitorsAreRefused()
         {
             NewKPI(4, "列表本单位甲", "review_pending");
-            using (KpiClient unit = Portal("unit4"))
+            using (KpiClient unit = SignInTests.Portal(_Site, "unit4"))
             {
                 string html = unit.Get("KPIList.aspx");
                 Assert.Contains("<h3>东城区人民政府</h3>", html);
                 Assert.Contains("列表本单位甲", html);
                 Assert.DoesNotContain("<h3>市发展和改革委员会</h3>", html);
             }
-            using (KpiClient visitor = Portal("visitor4"))
+            using (KpiClient visitor = SignInTests.Portal(_Site, "visitor4"))
             {
                 visitor.Get("KPIList.aspx?groupid=4");
                 Assert.EndsWith("/NoPermission.aspx", visitor.Url);
@@ -85,7 +73,7 @@ namespace KPI.Tests
         {
             int pending = NewKPI(4, "列表动作甲", "review_pending"), approved = NewKPI(4, "列表动作乙", "review_approved");
             int applying = NewKPI(4, "列表动作丙", "kpi_of_modification_applying");
-            using (KpiClient unit = Portal("unit4"))
+            using (KpiClient unit = SignInTests.Portal(_Site, "unit4"))
             {
                 string html = unit.Get("KPIList.aspx?groupid=4");
                 Assert.Contains("/KPIEdit.aspx?kpiid=" + pending + "\"", html);
@@ -106,7 +94,7 @@ namespace KPI.Tests
                 Assert.DoesNotContain("kpiid=" + pending, html);
                 Assert.DoesNotContain("', " + approved + ",", html);
             }
-            foreach (KpiClient other in new[] { Portal("unit5"), SignInTests.SignIn(_Site, "super", "super123") })
+            foreach (KpiClient other in new[] { SignInTests.Portal(_Site, "unit5"), SignInTests.SignIn(_Site, "super", "super123") })
             {
                 using (other)
                 {
@@ -141,13 +129,13 @@ namespace KPI.Tests
         {
             int id = NewKPI(4, "列表审核甲", "review_pending");
             string notices = "LatestInfo WHERE UserName='unit4' AND Title LIKE '%KPI指标已审核通过%' AND Url LIKE '%/KPIList.aspx?groupid=4&username=unit4'";
-            int before = Count(notices);
+            int before = _Site.Count(notices);
             using (KpiClient admin = SignInTests.SignIn(_Site, "admin", "admin123"))
             {
                 Succeeds(admin, "ReviewApproved", "{\"id\":" + id + "}");
             }
             Assert.Equal("review_approved\treview_pending", _Site.Sql("SELECT CurrentState, PreState FROM KPI WHERE KPIID=" + id));
-            Assert.Equal(before + 1, Count(notices));
+            Assert.Equal(before + 1, _Site.Count(notices));
         }
 
         [Fact] // J10: refusal, modification and progress requests mail the administrators, their reviews, delete
@@ -158,8 +146,8 @@ namespace KPI.Tests
             _Site.Sql("INSERT INTO KPIProgress (KPIID, Quarter1Progress, KPIProgressState) VALUES (" + progress + ", '进度', 'processing')");
             string mails = "MailReciever r JOIN MailMessage m ON m.MailID=r.MailID WHERE m.MailFrom='unit4' AND m.MailSubject LIKE '东城区人民政府申请修改%' AND r.Reciever IN ('admin','admin2')"
                 + " AND m.MailContent LIKE '%/KPIList.aspx?groupid=4\"%'";
-            int before = Count(mails);
-            using (KpiClient unit = Portal("unit4"))
+            int before = _Site.Count(mails);
+            using (KpiClient unit = SignInTests.Portal(_Site, "unit4"))
             {
                 Succeeds(unit, "KPIModificationRequest", "{\"id\":" + kpi + "}");
                 Succeeds(unit, "KPIProgressModificationRequest", "{\"id\":" + progress + "}");
@@ -168,7 +156,7 @@ namespace KPI.Tests
                 unit.PostJson("KPIOperateSvc.asmx/DeleteKPI", "{\"id\":0}");
                 Assert.Equal("{\"d\":false}", unit.Html);
             }
-            Assert.Equal(before + 4, Count(mails));
+            Assert.Equal(before + 4, _Site.Count(mails));
             Assert.Equal("kpi_of_modification_applying\tprogress_of_modification_applying\t1",
                 _Site.Sql("SELECT (SELECT CurrentState FROM KPI WHERE KPIID=" + kpi + "), (SELECT CurrentState FROM KPI WHERE KPIID=" + progress + "), (SELECT IsDeleted FROM KPI WHERE KPIID=" + deleted + ")"));
             using (KpiClient admin = SignInTests.SignIn(_Site, "admin", "admin123"))
@@ -186,7 +174,7 @@ namespace KPI.Tests
         {
             int id = NewKPI(4, "列表进度数据甲", "progress_of_reporting");
             _Site.Sql("INSERT INTO KPIProgress (KPIID, Quarter1Progress, KPIProgressState) VALUES (" + id + ", '列表进度数据一季度', 'processing')");
-            using (KpiClient unit = Portal("unit4"))
+            using (KpiClient unit = SignInTests.Portal(_Site, "unit4"))
             {
                 unit.Get("KPIProgressData.aspx");
                 Assert.EndsWith("/NoPermission.aspx", unit.Url);
@@ -196,12 +184,12 @@ namespace KPI.Tests
                 string html = admin.Get("KPIProgressData.aspx");
                 Assert.Contains("列表进度数据一季度", html);
                 Assert.Contains("全年完成重点项目投资120亿元", html);
-                Assert.Equal(Count("`Group`"), Sheets(admin.PostBack(null, P + "btnExport")));
+                Assert.Equal(_Site.Count("`Group`"), Sheets(admin.PostBack(null, P + "btnExport")));
                 admin.Get("KPIProgressData.aspx");
                 html = admin.PostBack(new Dictionary<string, string> { { P + "ddlGroups", "-2" } }, null, P + "ddlGroups");
                 Assert.Contains("列表进度数据甲", html);
                 Assert.DoesNotContain("全年完成重点项目投资120亿元", html);
-                Assert.Equal(Count("`Group` WHERE GroupCategoryID=2"), Sheets(admin.PostBack(new Dictionary<string, string> { { P + "ddlGroups", "-2" } }, P + "btnExport")));
+                Assert.Equal(_Site.Count("`Group` WHERE GroupCategoryID=2"), Sheets(admin.PostBack(new Dictionary<string, string> { { P + "ddlGroups", "-2" } }, P + "btnExport")));
                 admin.Get("KPIProgressData.aspx");
                 html = admin.PostBack(new Dictionary<string, string> { { P + "ddlGroups", "4" } }, null, P + "ddlGroups");
                 Assert.Contains("列表进度数据甲", html);

@@ -24,13 +24,6 @@ namespace KPI.Tests
             return _Site.Sql(sql);
         }
 
-        private KpiClient Unit(int group)
-        {
-            KpiClient client = new KpiClient(_Site);
-            client.Get("directpage.aspx?username=unit" + group);
-            return client;
-        }
-
         private KpiClient Admin()
         {
             return SignInTests.SignIn(_Site, "admin", "admin123");
@@ -46,11 +39,6 @@ namespace KPI.Tests
         private void NewProgress(int id, string current, string other)
         {
             Sql("INSERT INTO KPIProgress (KPIID, Quarter" + Q + "Progress, Quarter" + OQ + "Progress, KPIProgressState) VALUES (" + id + ", '" + current + "', '" + other + "', 'processing')");
-        }
-
-        private int Count(string sql)
-        {
-            return int.Parse(Sql("SELECT COUNT(*) FROM " + sql));
         }
 
         private static Dictionary<string, string> KPIForm(string content)
@@ -72,8 +60,8 @@ namespace KPI.Tests
         public void UnitAdminCreatesAKPIAndTheAdministratorsAreMailed()
         {
             string toAdmins = "MailReciever r JOIN MailMessage m ON m.MailID=r.MailID WHERE m.MailFrom='unit6' AND m.MailSubject LIKE '%新加了一条KPI%' AND r.Reciever LIKE 'admin%'";
-            int mails = Count(toAdmins);
-            using (KpiClient unit = Unit(6))
+            int mails = _Site.Count(toAdmins);
+            using (KpiClient unit = SignInTests.Portal(_Site, "unit6"))
             {
                 unit.Get("CreateKPI.aspx");
                 unit.PostBack(KPIForm("工作流新建甲"), P + "btnSave");
@@ -81,13 +69,13 @@ namespace KPI.Tests
             }
             Assert.Equal("6\treview_pending\t" + DateTime.Now.Year + "\tunit6\t" + DateTime.Now.Year + "-12-31 00:00:00\t12345",
                 Sql("SELECT GroupID, CurrentState, TheYear, CreateUserName, FinishTime, RPTel FROM KPI WHERE KPIContent='工作流新建甲'"));
-            Assert.Equal(mails + 2, Count(toAdmins));
+            Assert.Equal(mails + 2, _Site.Count(toAdmins));
         }
 
         [Fact] // J8: save and continue; empty, too long or misdated input and non-unit users refused
         public void CreateKPISavesAndContinuesAndRefusesBadInput()
         {
-            using (KpiClient unit = Unit(6))
+            using (KpiClient unit = SignInTests.Portal(_Site, "unit6"))
             {
                 unit.Get("CreateKPI.aspx");
                 unit.PostBack(KPIForm("工作流新建乙"), P + "btnSaveAndContinue");
@@ -103,8 +91,8 @@ namespace KPI.Tests
                 Assert.Contains("showError('遇到错误,请检查日期格式是否正确')", unit.Html);
                 Assert.Contains("CreateKPI.aspx", unit.Url);
             }
-            Assert.Equal(1, Count("KPI WHERE KPIContent='工作流新建乙' AND GroupID=6"));
-            Assert.Equal(0, Count("KPI WHERE KPIContent LIKE '工作流新建丙%' OR KPIContent LIKE '工作流新建丁%' OR KPIContent LIKE '工作流新建戊%'"));
+            Assert.Equal(1, _Site.Count("KPI WHERE KPIContent='工作流新建乙' AND GroupID=6"));
+            Assert.Equal(0, _Site.Count("KPI WHERE KPIContent LIKE '工作流新建丙%' OR KPIContent LIKE '工作流新建丁%' OR KPIContent LIKE '工作流新建戊%'"));
             using (KpiClient admin = Admin())
             {
                 admin.Get("CreateKPI.aspx");
@@ -116,7 +104,7 @@ namespace KPI.Tests
         public void UnitAdminEditsARefusedKPIAndItGoesBackToReview()
         {
             int id = NewKPI("工作流编辑原甲", "review_not_approved");
-            using (KpiClient unit = Unit(6))
+            using (KpiClient unit = SignInTests.Portal(_Site, "unit6"))
             {
                 unit.Get("KPIEdit.aspx?kpiid=" + id);
                 Assert.Contains("工作流编辑原甲", unit.Html);
@@ -133,12 +121,12 @@ namespace KPI.Tests
             int granted = NewKPI("工作流编辑原乙", "kpi_of_modification_request_review_approved");
             int deleted = NewKPI("工作流删除甲", "review_pending"), removed = NewKPI("工作流删除乙", "review_pending");
             NewProgress(removed, "进度", "进度");
-            using (KpiClient other = Unit(5))
+            using (KpiClient other = SignInTests.Portal(_Site, "unit5"))
             {
                 other.Get("KPIEdit.aspx?kpiid=" + granted);
                 Assert.DoesNotContain("KPIEdit.aspx", other.Url);
             }
-            using (KpiClient unit = Unit(6))
+            using (KpiClient unit = SignInTests.Portal(_Site, "unit6"))
             {
                 unit.Get("KPIEdit.aspx?kpiid=" + granted);
                 unit.PostBack(KPIForm(""), P + "btnSave");
@@ -154,7 +142,7 @@ namespace KPI.Tests
                 Sql("SELECT KPIContent, CurrentState, PreState FROM KPI WHERE KPIID=" + granted));
             Assert.Equal("工作流编辑新乙\t12345", Sql("SELECT UpdatedKPIContent, UpdatedRPTel FROM KPIForUpdate WHERE KPIID=" + granted));
             Assert.Equal("1", Sql("SELECT IsDeleted FROM KPI WHERE KPIID=" + deleted));
-            Assert.Equal(0, Count("KPI WHERE KPIID=" + removed) + Count("KPIProgress WHERE KPIID=" + removed));
+            Assert.Equal(0, _Site.Count("KPI WHERE KPIID=" + removed) + _Site.Count("KPIProgress WHERE KPIID=" + removed));
         }
 
         private int ModifiedKPI(string name)
@@ -169,7 +157,7 @@ namespace KPI.Tests
         public void AdministratorAgreesToAModifiedKPI()
         {
             int id = ModifiedKPI("工作流对比甲");
-            int notices = Count("LatestInfo WHERE UserName='unit6' AND Title LIKE '%KPI指标修改的已审核通过%'");
+            int notices = _Site.Count("LatestInfo WHERE UserName='unit6' AND Title LIKE '%KPI指标修改的已审核通过%'");
             using (KpiClient admin = Admin())
             {
                 admin.Get("KPIDetail.aspx?kpiid=" + id);
@@ -180,15 +168,15 @@ namespace KPI.Tests
             }
             Assert.Equal("工作流对比甲新\t99999\tkpi_of_modification_modified_review_approved",
                 Sql("SELECT KPIContent, RPTel, CurrentState FROM KPI WHERE KPIID=" + id));
-            Assert.Equal(0, Count("KPIForUpdate WHERE KPIID=" + id));
-            Assert.Equal(notices + 1, Count("LatestInfo WHERE UserName='unit6' AND Title LIKE '%KPI指标修改的已审核通过%'"));
+            Assert.Equal(0, _Site.Count("KPIForUpdate WHERE KPIID=" + id));
+            Assert.Equal(notices + 1, _Site.Count("LatestInfo WHERE UserName='unit6' AND Title LIKE '%KPI指标修改的已审核通过%'"));
         }
 
         [Fact] // J11: not agreed drops the pending edit; no review buttons for a unit admin
         public void AdministratorRefusesAModifiedKPIAndUnitAdminsCannotReview()
         {
             int id = ModifiedKPI("工作流对比乙");
-            using (KpiClient unit = Unit(6))
+            using (KpiClient unit = SignInTests.Portal(_Site, "unit6"))
             {
                 unit.Get("KPIDetail.aspx?kpiid=" + id);
                 Assert.DoesNotContain(P + "btnAgree", unit.Html);
@@ -199,14 +187,14 @@ namespace KPI.Tests
                 admin.PostBack(null, P + "btnNotAgree");
             }
             Assert.Equal("工作流对比乙原\t1\tkpi_of_modification_modified_review_not_approved", Sql("SELECT KPIContent, RPTel, CurrentState FROM KPI WHERE KPIID=" + id));
-            Assert.Equal(0, Count("KPIForUpdate WHERE KPIID=" + id));
+            Assert.Equal(0, _Site.Count("KPIForUpdate WHERE KPIID=" + id));
         }
 
         [Fact] // J12
         public void UnitAdminReportsThisQuartersProgress()
         {
             int id = NewKPI("工作流上报甲", "review_approved");
-            using (KpiClient unit = Unit(6))
+            using (KpiClient unit = SignInTests.Portal(_Site, "unit6"))
             {
                 unit.Get("ProgressReport.aspx?kpiid=" + id);
                 Assert.Contains(Season + "完成进度", unit.Html);
@@ -225,7 +213,7 @@ namespace KPI.Tests
             int reported = NewKPI("工作流上报戊", "progress_of_reporting");
             NewProgress(reported, "工作流已报进度戊", "进度");
             int pending = NewKPI("工作流上报丙", "review_pending"), finished = NewKPI("工作流上报丁", "review_approved", "NOW() - INTERVAL 1 DAY");
-            using (KpiClient unit = Unit(6))
+            using (KpiClient unit = SignInTests.Portal(_Site, "unit6"))
             {
                 unit.Get("ProgressReport.aspx?kpiid=" + id);
                 unit.PostBack(Progress(""), P + "btnSubmit");
@@ -249,7 +237,7 @@ namespace KPI.Tests
         {
             int id = NewKPI("工作流改进度甲", "progress_of_modification_request_review_approved");
             NewProgress(id, "工作流原进度甲", "工作流上季进度甲");
-            using (KpiClient unit = Unit(6))
+            using (KpiClient unit = SignInTests.Portal(_Site, "unit6"))
             {
                 unit.Get("ProgressEdit.aspx?kpiid=" + id);
                 Assert.Contains("工作流原进度甲", unit.Html);
@@ -259,7 +247,7 @@ namespace KPI.Tests
             Assert.Equal("工作流原进度甲", Sql("SELECT Quarter" + Q + "Progress FROM KPIProgress WHERE KPIID=" + id));
             Assert.Equal("工作流新进度甲", Sql("SELECT UpdatedQuarter" + Q + "Progress FROM KPIProgressForUpdate WHERE KPIID=" + id));
             Assert.Equal("progress_of_modification_modified_review_pending", Sql("SELECT CurrentState FROM KPI WHERE KPIID=" + id));
-            Assert.Equal(2, Count("MailReciever r JOIN MailMessage m ON m.MailID=r.MailID WHERE m.MailFrom='unit6' AND m.MailContent LIKE '%ProgressDetail.aspx?kpiid=" + id + "\"%'"));
+            Assert.Equal(2, _Site.Count("MailReciever r JOIN MailMessage m ON m.MailID=r.MailID WHERE m.MailFrom='unit6' AND m.MailContent LIKE '%ProgressDetail.aspx?kpiid=" + id + "\"%'"));
         }
 
         [Fact] // J13: refused without a granted request and for an empty text
@@ -268,7 +256,7 @@ namespace KPI.Tests
             int reporting = NewKPI("工作流改进度乙", "progress_of_reporting"), granted = NewKPI("工作流改进度丙", "progress_of_modification_request_review_approved");
             NewProgress(reporting, "进度", "进度");
             NewProgress(granted, "进度", "进度");
-            using (KpiClient unit = Unit(6))
+            using (KpiClient unit = SignInTests.Portal(_Site, "unit6"))
             {
                 unit.Get("ProgressEdit.aspx?kpiid=" + reporting);
                 Assert.EndsWith("KPIList.aspx?groupid=6", unit.Url);
@@ -276,7 +264,7 @@ namespace KPI.Tests
                 unit.PostBack(Progress(""), P + "btnSubmit");
                 Assert.Contains("ProgressEdit.aspx", unit.Url);
             }
-            Assert.Equal(0, Count("KPIProgressForUpdate WHERE KPIID=" + granted));
+            Assert.Equal(0, _Site.Count("KPIProgressForUpdate WHERE KPIID=" + granted));
             Assert.Equal("progress_of_modification_request_review_approved", Sql("SELECT CurrentState FROM KPI WHERE KPIID=" + granted));
         }
 
@@ -292,7 +280,7 @@ namespace KPI.Tests
         public void AdministratorAgreesToModifiedProgress()
         {
             int id = ModifiedProgress("工作流审进度甲");
-            int notices = Count("LatestInfo WHERE UserName='unit6' AND Title LIKE '%进度修改的已审核通过%'");
+            int notices = _Site.Count("LatestInfo WHERE UserName='unit6' AND Title LIKE '%进度修改的已审核通过%'");
             using (KpiClient admin = Admin())
             {
                 admin.Get("ProgressDetail.aspx?kpiid=" + id);
@@ -302,16 +290,16 @@ namespace KPI.Tests
                 Assert.EndsWith("KPIList.aspx?groupid=6", admin.Url);
             }
             Assert.Equal("工作流审进度甲新\t工作流审进度甲上季", Sql("SELECT Quarter" + Q + "Progress, Quarter" + OQ + "Progress FROM KPIProgress WHERE KPIID=" + id));
-            Assert.Equal(0, Count("KPIProgressForUpdate WHERE KPIID=" + id));
+            Assert.Equal(0, _Site.Count("KPIProgressForUpdate WHERE KPIID=" + id));
             Assert.Equal("progress_of_modification_modified_review_approved", Sql("SELECT CurrentState FROM KPI WHERE KPIID=" + id));
-            Assert.Equal(notices + 1, Count("LatestInfo WHERE UserName='unit6' AND Title LIKE '%进度修改的已审核通过%'"));
+            Assert.Equal(notices + 1, _Site.Count("LatestInfo WHERE UserName='unit6' AND Title LIKE '%进度修改的已审核通过%'"));
         }
 
         [Fact] // J14: not agreed drops the pending progress; unit admins refused
         public void AdministratorRefusesModifiedProgressAndUnitAdminsCannotReview()
         {
             int id = ModifiedProgress("工作流审进度乙");
-            using (KpiClient unit = Unit(6))
+            using (KpiClient unit = SignInTests.Portal(_Site, "unit6"))
             {
                 unit.Get("ProgressDetail.aspx?kpiid=" + id);
                 Assert.EndsWith("KPIList.aspx?groupid=6", unit.Url);
@@ -322,7 +310,7 @@ namespace KPI.Tests
                 admin.PostBack(null, P + "btnNotAgree");
             }
             Assert.Equal("工作流审进度乙原", Sql("SELECT Quarter" + Q + "Progress FROM KPIProgress WHERE KPIID=" + id));
-            Assert.Equal(0, Count("KPIProgressForUpdate WHERE KPIID=" + id));
+            Assert.Equal(0, _Site.Count("KPIProgressForUpdate WHERE KPIID=" + id));
             Assert.Equal("progress_of_modification_modified_review_not_approved", Sql("SELECT CurrentState FROM KPI WHERE KPIID=" + id));
         }
 
@@ -331,7 +319,7 @@ namespace KPI.Tests
         {
             int id = NewKPI("工作流年底考核甲", "progress_report_end", "NOW() - INTERVAL 1 DAY");
             NewProgress(id, "工作流本季进度", "工作流上季进度");
-            int notices = Count("LatestInfo WHERE UserName='unit6' AND Title LIKE '%已年底考核,结果为良好%'");
+            int notices = _Site.Count("LatestInfo WHERE UserName='unit6' AND Title LIKE '%已年底考核,结果为良好%'");
             using (KpiClient admin = Admin())
             {
                 admin.Get("EndOfTheYearAppraisal.aspx?kpiid=" + id);
@@ -345,7 +333,7 @@ namespace KPI.Tests
             }
             Assert.Equal("工作流考核意见\t工作流备注\t良好", Sql("SELECT EndOfTheYearAssessment, KPIProgressRemark, KPIProgressState FROM KPIProgress WHERE KPIID=" + id));
             Assert.Equal("end\tprogress_report_end", Sql("SELECT CurrentState, PreState FROM KPI WHERE KPIID=" + id));
-            Assert.Equal(notices + 1, Count("LatestInfo WHERE UserName='unit6' AND Title LIKE '%已年底考核,结果为良好%'"));
+            Assert.Equal(notices + 1, _Site.Count("LatestInfo WHERE UserName='unit6' AND Title LIKE '%已年底考核,结果为良好%'"));
         }
 
         [Fact] // J15: refused before the KPI finishes and to unit admins
@@ -359,7 +347,7 @@ namespace KPI.Tests
                 admin.Get("EndOfTheYearAppraisal.aspx?kpiid=" + running);
                 Assert.EndsWith("KPIList.aspx?groupid=6", admin.Url);
             }
-            using (KpiClient unit = Unit(6))
+            using (KpiClient unit = SignInTests.Portal(_Site, "unit6"))
             {
                 unit.Get("EndOfTheYearAppraisal.aspx?kpiid=" + finished);
                 Assert.EndsWith("KPIList.aspx?groupid=6", unit.Url);

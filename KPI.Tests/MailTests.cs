@@ -18,13 +18,6 @@ namespace KPI.Tests
             _Site = site;
         }
 
-        private KpiClient Unit(string userName)
-        {
-            KpiClient client = new KpiClient(_Site);
-            client.Get("directpage.aspx?username=" + userName);
-            return client;
-        }
-
         private static string Value(string html, string name)
         {
             string tag = Regex.Match(html, "<input[^>]*name=\"" + Regex.Escape(name) + "\"[^>]*>").Value;
@@ -54,7 +47,7 @@ namespace KPI.Tests
         {
             string subject = "J17附件邮件" + Guid.NewGuid().ToString("N").Substring(0, 6);
             byte[] bytes = Encoding.ASCII.GetBytes("J17 attachment bytes");
-            using (KpiClient unit5 = Unit("unit5"))
+            using (KpiClient unit5 = SignInTests.Portal(_Site, "unit5"))
             {
                 unit5.Get("WriteMail.aspx");
                 unit5.PostBackWithFile(new Dictionary<string, string> { { P + "hfMailRecievers", "4 5 visitor4" }, { P + "txtMailSubject", subject }, { P + "CKEditorMailContent", "<p>正文</p>" } },
@@ -65,7 +58,7 @@ namespace KPI.Tests
                 string att = _Site.Sql("SELECT MailAttFile FROM MailMessage WHERE MailID = " + id);
                 Assert.Matches("^mailattfile/" + DateTime.Now.ToString("yyyyMM") + "/j17att_[0-9a-f-]{36}\\.txt$", att);
 
-                using (KpiClient unit4 = Unit("unit4"))
+                using (KpiClient unit4 = SignInTests.Portal(_Site, "unit4"))
                 {
                     Assert.Equal("未读", ReadState(unit4.Get("MailInbox.aspx"), id));
                     unit4.Get("MailDetail.aspx?id=" + id);
@@ -89,7 +82,7 @@ namespace KPI.Tests
         public void MailWithoutSubjectIsRefused()
         {
             string content = "无主题" + Guid.NewGuid().ToString("N");
-            using (KpiClient unit5 = Unit("unit5"))
+            using (KpiClient unit5 = SignInTests.Portal(_Site, "unit5"))
             {
                 unit5.Get("WriteMail.aspx");
                 unit5.PostBack(new Dictionary<string, string> { { P + "hfMailRecievers", "4" }, { P + "txtMailSubject", "" }, { P + "CKEditorMailContent", content } }, P + "btnSend");
@@ -105,7 +98,7 @@ namespace KPI.Tests
             string subject = "J21阅读邮件" + Guid.NewGuid().ToString("N").Substring(0, 6);
             string id = _Site.Sql("INSERT INTO MailMessage (MailSubject, MailContent, MailFrom, MailSendTime, CreatedTime, MailIsDelete, MailRecievers) VALUES ('"
                 + subject + "', '<p>请阅</p>', 'unit5', NOW(), NOW(), 0, 'unit4'); SET @id = LAST_INSERT_ID(); INSERT INTO MailReciever (MailID, Reciever, IsRead) VALUES (@id, 'unit4', 0); SELECT @id;");
-            using (KpiClient unit4 = Unit("unit4"))
+            using (KpiClient unit4 = SignInTests.Portal(_Site, "unit4"))
             {
                 unit4.Get("MailInbox.aspx");
                 Assert.Equal("未读", ReadState(unit4.Html, id));
@@ -142,7 +135,7 @@ namespace KPI.Tests
             string oldest = _Site.Sql("SELECT MailID FROM MailMessage WHERE MailSubject = 'J18翻页01' AND MailFrom = 'visitor5'");
             int total = int.Parse(_Site.Sql("SELECT COUNT(*) FROM MailReciever WHERE Reciever = 'unit5'"));
             int pages = (total + 19) / 20;
-            using (KpiClient unit5 = Unit("unit5"))
+            using (KpiClient unit5 = SignInTests.Portal(_Site, "unit5"))
             {
                 unit5.Get("MailInbox.aspx");
                 Assert.Contains("总记录: " + total, unit5.Html);
@@ -168,7 +161,7 @@ namespace KPI.Tests
         [Fact]
         public void SeedDraftIsListedInDraftsOnly()
         {
-            using (KpiClient unit1 = Unit("unit1"))
+            using (KpiClient unit1 = SignInTests.Portal(_Site, "unit1"))
             {
                 Assert.Contains("关于KPI调整的说明（草稿）", unit1.Get("MailDraft.aspx"));
                 Assert.DoesNotContain("关于KPI调整的说明（草稿）", unit1.Get("MailOutbox.aspx"));

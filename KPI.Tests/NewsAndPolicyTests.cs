@@ -98,9 +98,8 @@ namespace KPI.Tests
         [Fact]
         public void VisitorCannotDeleteEditOrAdd()
         {
-            using (KpiClient visitor = new KpiClient(_Site))
+            using (KpiClient visitor = SignInTests.Portal(_Site, "visitor1"))
             {
-                visitor.Get("directpage.aspx?username=visitor1");
                 foreach (Job job in new[] { News, Policy })
                 {
                     Assert.Contains(job.Detail + "?", visitor.Get(job.List));

@@ -25,6 +25,16 @@ namespace KPI.Tests
             return client;
         }
 
+        /// <summary>
+        /// Enters from the portal as its user (unitadministrators or visitors).
+        /// </summary>
+        public static KpiClient Portal(SiteFixture site, string userName)
+        {
+            KpiClient client = new KpiClient(site);
+            client.Get("directpage.aspx?username=" + userName);
+            return client;
+        }
+
         [Fact]
         public void SignInRecordsTheLoginAndWrongPasswordOrNameIsRefused()
         {

@@ -41,6 +41,14 @@ namespace KPI.Tests
             return Bash("mariadb", "-uroot -N --default-character-set=utf8mb4 kpi_test", sql).Trim();
         }
 
+        /// <summary>
+        /// Counts the rows of "table WHERE ..." on the test database.
+        /// </summary>
+        public int Count(string from)
+        {
+            return int.Parse(Sql("SELECT COUNT(*) FROM " + from));
+        }
+
         private string Bash(string what, string args, string input = null)
         {
             string command = what.EndsWith(".sh") ? "bash '" + Path.Combine(Root, what) + "'" : what + " " + args;
