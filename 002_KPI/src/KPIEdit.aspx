@@ -35,8 +35,6 @@
                 <span class="hint">格式: yyyy-MM-dd</span>
                 <asp:RequiredFieldValidator ID="rfvKPIStartTime" runat="server" ControlToValidate="txtKPIStartTime"
                     ErrorMessage="请输入开始时间" CssClass="validator" Display="Dynamic" />
-                <asp:CompareValidator ID="cvKPIStartTime" runat="server" ControlToValidate="txtKPIStartTime"
-                    Operator="DataTypeCheck" Type="Date" ErrorMessage="开始时间格式不正确" CssClass="validator" Display="Dynamic" />
             </td>
         </tr>
         <tr>
@@ -46,8 +44,6 @@
                 <span class="hint">格式: yyyy-MM-dd</span>
                 <asp:RequiredFieldValidator ID="rfvKPIFinishTime" runat="server" ControlToValidate="txtKPIFinishTime"
                     ErrorMessage="请输入完成时间" CssClass="validator" Display="Dynamic" />
-                <asp:CompareValidator ID="cvKPIFinishTime" runat="server" ControlToValidate="txtKPIFinishTime"
-                    Operator="DataTypeCheck" Type="Date" ErrorMessage="完成时间格式不正确" CssClass="validator" Display="Dynamic" />
             </td>
         </tr>
         <tr>

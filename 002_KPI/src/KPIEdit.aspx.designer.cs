@@ -25,8 +25,6 @@ namespace KPI
         protected global::System.Web.UI.WebControls.RequiredFieldValidator rfvKPIRPTel;
         protected global::System.Web.UI.WebControls.RequiredFieldValidator rfvKPIResponsibleLeadership;
         protected global::System.Web.UI.WebControls.RequiredFieldValidator rfvKPIRLTel;
-        protected global::System.Web.UI.WebControls.CompareValidator cvKPIStartTime;
-        protected global::System.Web.UI.WebControls.CompareValidator cvKPIFinishTime;
         protected global::System.Web.UI.WebControls.CustomValidator cusvKPIContent;
         protected global::System.Web.UI.WebControls.CustomValidator cusvActionPlan;
     }

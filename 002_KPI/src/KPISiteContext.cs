@@ -55,19 +55,24 @@ namespace KPI
             }
             set
             {
+                // 没有LoginExpires(不自动登录)时删除Cookie, 以免会话结束后以之前自动登录的用户登录
+                HttpCookie cookie = new HttpCookie(UserKey, string.Empty) { Expires = DateTime.Now.AddDays(-1), HttpOnly = true };
                 if (value == null)
                 {
                     Context.Session.Remove(UserKey);
-                    Context.Response.Cookies.Add(new HttpCookie(UserKey, string.Empty) { Expires = DateTime.Now.AddDays(-1), HttpOnly = true });
-                    return;
                 }
-                Context.Session[UserKey] = value;
-                if (value.LoginExpires.HasValue)
+                else
                 {
-                    FormsAuthenticationTicket ticket = new FormsAuthenticationTicket(1, value.UserName, DateTime.Now, value.LoginExpires.Value,
-                        true, new JavaScriptSerializer().Serialize(value));
-                    Context.Response.Cookies.Add(new HttpCookie(UserKey, FormsAuthentication.Encrypt(ticket)) { Expires = value.LoginExpires.Value, HttpOnly = true });
+                    Context.Session[UserKey] = value;
+                    if (value.LoginExpires.HasValue)
+                    {
+                        FormsAuthenticationTicket ticket = new FormsAuthenticationTicket(1, value.UserName, DateTime.Now, value.LoginExpires.Value,
+                            true, new JavaScriptSerializer().Serialize(value));
+                        cookie.Value = FormsAuthentication.Encrypt(ticket);
+                        cookie.Expires = value.LoginExpires.Value;
+                    }
                 }
+                Context.Response.Cookies.Add(cookie);
             }
         }
 
@@ -80,8 +85,7 @@ namespace KPI
             {
                 HttpCookie cookie = Context.Request.Cookies[ThemeKey];
                 string theme = cookie == null ? null : cookie.Value;
-                if (string.IsNullOrWhiteSpace(theme) || theme.IndexOfAny(Path.GetInvalidFileNameChars()) >= 0
-                    || !Directory.Exists(Context.Server.MapPath("~/App_Themes/" + theme)))
+                if (string.IsNullOrWhiteSpace(theme) || !Directory.Exists(Context.Server.MapPath("~/App_Themes/" + theme)))
                 {
                     theme = DefaultTheme;
                 }

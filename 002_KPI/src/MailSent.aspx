@@ -30,7 +30,7 @@
                 <td><asp:Literal ID="lMailReciver" runat="server" /></td>
                 <td><asp:Literal ID="lMailContent" runat="server" /></td>
                 <td><asp:Literal ID="lMailCreateTime" runat="server" /></td>
-                <td><asp:Image ID="imgMailAtt" runat="server" ImageUrl="data:image/svg+xml,%3Csvg xmlns='http://www.w3.org/2000/svg' width='16' height='16' viewBox='0 0 16 16'%3E%3Cpath d='M10.5 4v6.5a2.5 2.5 0 0 1-5 0V3.5a1.5 1.5 0 0 1 3 0V10a.5.5 0 0 1-1 0V4.5' fill='none' stroke='%23555' stroke-width='1.2'/%3E%3C/svg%3E" AlternateText="附件" ToolTip="有附件" /></td>
+                <td><asp:Image ID="imgMailAtt" runat="server" ImageUrl="data:image/gif;base64,R0lGODlhAQABAIAAAAAAAP///yH5BAEAAAAALAAAAAABAAEAAAIBRAA7" AlternateText="附件" ToolTip="有附件" /></td>
             </tr>
         </ItemTemplate>
         <EmptyDataTemplate>

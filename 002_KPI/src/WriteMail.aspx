@@ -31,29 +31,9 @@
                 writemail_container().append(item);
             }
         }
-        // 发送前以页面上显示的收件人为准
-        function writemail_syncrecievers() {
-            var values = [];
-            writemail_container().find("input[type='hidden']").each(function () {
-                if ($.inArray(this.value, values) < 0) {
-                    values.push(this.value);
-                }
-            });
-            writemail_recievers().val(values.join(" "));
-            return true;
-        }
         $(function () {
             $("#groupusers a[data-group]").click(function () {
                 writemail_addgroup($(this).find("input[type='hidden']").val(), $.trim($(this).text()));
-            });
-            // 回发后恢复已选单位的显示
-            $.each($.trim(writemail_recievers().val()).split(" "), function (i, value) {
-                var link = $("#groupusers a[data-group]").filter(function () {
-                    return $(this).find("input[type='hidden']").val() === value;
-                });
-                if (link.length > 0) {
-                    writemail_addgroup(value, $.trim(link.text()));
-                }
             });
         });
     </script>
@@ -94,7 +74,7 @@
         </tr>
     </table>
     <div class="buttons">
-        <asp:Button ID="btnSend" runat="server" Text="发送" CssClass="button" OnClientClick="writemail_syncrecievers();" OnClick="btnSend_Click" />
+        <asp:Button ID="btnSend" runat="server" Text="发送" CssClass="button" OnClick="btnSend_Click" />
         <asp:Button ID="btnCancel" runat="server" Text="取消" CssClass="button" CausesValidation="false" OnClick="btnCancel_Click" />
     </div>
 </asp:Content>

@@ -1,7 +1,7 @@
 // Stand-in for an Entity Framework 6 provider for MariaDB/MySQL (none is served here); hands the wire protocol to MySqlConnector.
 //
 // MariaDbCommand wraps the MySqlCommand that runs the rewritten SQL; its reader hands values back as the CLR types
-// EF expects (COUNT comes back as BIGINT but EF reads Int32; bools may come back as integers or BIT as UInt64).
+// EF expects (COUNT comes back as BIGINT but EF reads Int32).
 using System;
 using System.Collections;
 using System.Data;
@@ -73,22 +73,6 @@ namespace EntityFramework.MariaDb
         internal static object Convert(object value, Type type)
         {
             if (type == null || value == null || value is DBNull || type.IsInstanceOfType(value)) return value;
-            if (type == typeof(bool))
-            {
-                var bytes = value as byte[];
-                if (bytes != null) return Array.Exists(bytes, b => b != 0);
-                var s = value as string;
-                if (s != null) return s != "0" && s.Length > 0 && !string.Equals(s, "false", StringComparison.OrdinalIgnoreCase);
-                return System.Convert.ToDecimal(value, CultureInfo.InvariantCulture) != 0m;
-            }
-            if (type == typeof(Guid))
-            {
-                var bytes = value as byte[];
-                return bytes != null && bytes.Length == 16 ? new Guid(bytes) : new Guid(value.ToString());
-            }
-            if (type == typeof(DateTimeOffset)) return new DateTimeOffset(System.Convert.ToDateTime(value, CultureInfo.InvariantCulture));
-            if (type == typeof(TimeSpan)) return TimeSpan.Parse(value.ToString(), CultureInfo.InvariantCulture);
-            if (type == typeof(byte[])) return value is string ? System.Text.Encoding.UTF8.GetBytes((string)value) : value;
             return System.Convert.ChangeType(value, type, CultureInfo.InvariantCulture);
         }
 

@@ -44,8 +44,6 @@ namespace EntityFramework.MariaDb
 
         protected override DbCommandDefinition CreateDbCommandDefinition(DbProviderManifest providerManifest, DbCommandTree commandTree)
         {
-            var query = commandTree as DbQueryCommandTree;
-            if (query != null) query.Query.Accept(new UnsupportedCheck());
             var definition = Sql.CreateCommandDefinition(providerManifest, commandTree);
             using (var tsql = definition.CreateCommand())
             {
@@ -73,8 +71,6 @@ namespace EntityFramework.MariaDb
             if (query != null) type = query.Query.ResultType.EdmType;
             var insert = tree as DbInsertCommandTree;
             if (insert != null && insert.Returning != null) type = insert.Returning.ResultType.EdmType;
-            var update = tree as DbUpdateCommandTree;
-            if (update != null && update.Returning != null) type = update.Returning.ResultType.EdmType;
 
             var collection = type as CollectionType;
             if (collection != null) type = collection.TypeUsage.EdmType;
@@ -84,24 +80,10 @@ namespace EntityFramework.MariaDb
             var types = new Type[row.Properties.Count];
             for (int i = 0; i < types.Length; i++)
             {
-                var edm = row.Properties[i].TypeUsage.EdmType;
-                var enumType = edm as EnumType;
-                if (enumType != null) edm = enumType.UnderlyingType;
-                var primitive = edm as PrimitiveType;
+                var primitive = row.Properties[i].TypeUsage.EdmType as PrimitiveType;
                 types[i] = primitive == null ? null : primitive.ClrEquivalentType;
             }
             return types;
-        }
-
-        // T-SQL writes string concatenation as '+', which MariaDB would silently read as numeric addition.
-        private sealed class UnsupportedCheck : DefaultExpressionVisitor
-        {
-            public override DbExpression Visit(DbFunctionExpression expression)
-            {
-                if (expression.Function.NamespaceName == "Edm" && expression.Function.Name == "Concat")
-                    throw new NotSupportedException("String concatenation inside a LINQ to Entities query is not supported by this MariaDB stand-in provider; concatenate after the query.");
-                return base.Visit(expression);
-            }
         }
     }
 

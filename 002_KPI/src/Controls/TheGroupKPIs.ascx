@@ -32,7 +32,7 @@
             </ItemTemplate>
         </asp:Repeater>
         <asp:PlaceHolder ID="phNoKPI" runat="server" Visible="false">
-            <tr><td colspan="9" class="hint">本年度暂无KPI指标.</td></tr>
+            <tr><td colspan="9" class="hint">暂无KPI指标.</td></tr>
         </asp:PlaceHolder>
     </tbody>
 </table>

@@ -89,18 +89,6 @@ namespace KPI.Controls
                 this.rptKPIs.DataSource = listKPIs;
                 this.rptKPIs.DataBind();
                 this.phNoKPI.Visible = listKPIs.Count == 0;
-
-                string script = "function kpiOperate(method, id, approved, confirmText) {"
-                    + "if (confirmText && !confirm(confirmText)) { return false; }"
-                    + "var data = '{\"id\":' + id + (approved === undefined ? '' : ',\"approved\":' + approved) + '}';"
-                    + "$.ajax({ type: 'POST', url: '" + this.ResolveUrl("~/KPIOperateSvc.asmx/") + "' + method, data: data,"
-                    + " contentType: 'application/json; charset=utf-8', dataType: 'json',"
-                    + " success: function (r) { if (r && r.d) { window.location.reload(); } else { kpiOperateError(); } },"
-                    + " error: function () { kpiOperateError(); } });"
-                    + "return false; }"
-                    + "function kpiOperateError() { var msg = '操作失败,请稍后再试或联系技术人员.';"
-                    + " if (typeof showError == 'function') { showError(msg); } else { alert(msg); } }";
-                this.Page.ClientScript.RegisterClientScriptBlock(typeof(TheGroupKPIs), "kpiOperate", script, true);
             }
             else
             {

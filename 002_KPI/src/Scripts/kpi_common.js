@@ -2,17 +2,9 @@
 
 // 在页面的消息区显示消息(页面有Messages控件时显示在控件中, 否则显示在母版页的消息区).
 function kpi_showMessageBox(msg, isError) {
-    if (typeof jQuery === "undefined") {
-        alert(msg);
-        return;
-    }
     var box = jQuery(".messages").first();
     if (box.length === 0) {
         box = jQuery("#sitemessage");
-    }
-    if (box.length === 0) {
-        alert(msg);
-        return;
     }
     var item = jQuery("<div></div>").addClass(isError ? "message error" : "message").text(msg);
     box.append(item).show();
@@ -46,10 +38,9 @@ function logout_click() {
     return true;
 }
 
-// 展开/收起: target为选择器时切换该元素, 否则切换按钮后面的元素. 返回false, 按钮不回发.
+// 展开/收起: 切换选择器target指定的元素. 返回false, 按钮不回发.
 function btnExpand_click(btn, target) {
-    var block = target ? jQuery(target) : jQuery(btn).next();
-    block.toggle();
+    jQuery(target).toggle();
     var $btn = jQuery(btn);
     var text = $btn.is("input") ? $btn.val() : $btn.text();
     var newText = null;
@@ -84,4 +75,29 @@ function selectedgroupcontainer_click(el) {
         hf.val(left.join(" "));
     }
     container.remove();
+}
+
+// KPI列表的操作按钮: 确认后调用KPIOperateSvc.asmx的方法, 成功后重新加载列表. 返回false, 链接不跳转.
+function kpiOperate(method, id, approved, confirmText) {
+    if (confirmText && !confirm(confirmText)) {
+        return false;
+    }
+    var data = '{"id":' + id + (approved === undefined ? "" : ',"approved":' + approved) + "}";
+    jQuery.ajax({
+        type: "POST", url: "KPIOperateSvc.asmx/" + method, data: data,
+        contentType: "application/json; charset=utf-8", dataType: "json",
+        success: function (r) {
+            if (r && r.d) {
+                window.location.reload();
+            } else {
+                kpiOperateError();
+            }
+        },
+        error: kpiOperateError
+    });
+    return false;
+}
+
+function kpiOperateError() {
+    showError("操作失败,请稍后再试或联系技术人员.");
 }
