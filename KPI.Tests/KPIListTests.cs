@@ -17,10 +17,13 @@ namespace KPI.Tests
             _Site = site;
         }
 
-        private int NewKPI(int group, string content, string state, string finish = "MAKEDATE(YEAR(NOW())+1,1) - INTERVAL 1 SECOND")
+        private static readonly string LastYear = (DateTime.Now.Year - 1).ToString();
+
+        private int NewKPI(int group, string content, string state)
         {
-            return int.Parse(_Site.Sql("INSERT INTO KPI (GroupID, KPIContent, ActionPlans, StartTime, FinishTime, CurrentState, KPIAddTime, TheYear, CreateUserName) VALUES ("
-                + group + ", '" + content + "', '计划', MAKEDATE(YEAR(NOW()),1), " + finish + ", '" + state + "', NOW(), YEAR(NOW()), 'unit" + group + "'); SELECT LAST_INSERT_ID();"));
+            return int.Parse(_Site.Sql("INSERT INTO KPI (GroupID, KPIContent, ActionPlans, StartTime, FinishTime, CurrentState, KPIAddTime, TheYear, CreateUserName) VALUES "
+                + "(@group, @content, '计划', MAKEDATE(YEAR(NOW()),1), MAKEDATE(YEAR(NOW())+1,1) - INTERVAL 1 SECOND, @state, NOW(), YEAR(NOW()), CONCAT('unit', @group)); SELECT LAST_INSERT_ID();",
+                new { group, content, state }));
         }
 
         private static void Succeeds(KpiClient client, string method, string json)
@@ -40,7 +43,7 @@ namespace KPI.Tests
                 Assert.Contains("东城区人民政府", html);
                 Assert.Contains("列表首页甲", html);
                 Assert.DoesNotContain("列表首页乙", html);
-                Assert.DoesNotContain("2025年建成口袋公园10个", html);
+                Assert.DoesNotContain("建成口袋公园10个", html);
                 Assert.Contains("href=\"Index.aspx?groupid=5\"", html);
                 Assert.Contains("工作动态", html);
                 Assert.Contains("通知公告", html);
@@ -113,13 +116,13 @@ namespace KPI.Tests
             using (KpiClient admin = SignInTests.SignIn(_Site, "admin", "admin123"))
             {
                 admin.Get("HistoricalData.aspx");
-                string html = admin.PostBack(new Dictionary<string, string> { { P + "ddlYear", "2025" } }, null, P + "ddlYear");
-                Assert.Contains("2025年建成口袋公园10个", html);
-                Assert.Contains("2025年固定资产投资增长8%", html);
+                string html = admin.PostBack(new Dictionary<string, string> { { P + "ddlYear", LastYear } }, null, P + "ddlYear");
+                Assert.Contains("建成口袋公园10个", html);
+                Assert.Contains("固定资产投资增长8%", html);
                 Assert.DoesNotContain("列表今年甲", html);
-                html = admin.Get("HistoricalData.aspx?y=2025&groupid=4");
-                Assert.Contains("2025年建成口袋公园10个", html);
-                Assert.DoesNotContain("2025年固定资产投资增长8%", html);
+                html = admin.Get("HistoricalData.aspx?y=" + LastYear + "&groupid=4");
+                Assert.Contains("建成口袋公园10个", html);
+                Assert.DoesNotContain("固定资产投资增长8%", html);
                 Assert.DoesNotContain("列表今年甲", html);
             }
         }
@@ -134,7 +137,7 @@ namespace KPI.Tests
             {
                 Succeeds(admin, "ReviewApproved", "{\"id\":" + id + "}");
             }
-            Assert.Equal("review_approved\treview_pending", _Site.Sql("SELECT CurrentState, PreState FROM KPI WHERE KPIID=" + id));
+            Assert.Equal("review_approved\treview_pending", _Site.Sql("SELECT CurrentState, PreState FROM KPI WHERE KPIID=@id", new { id }));
             Assert.Equal(before + 1, _Site.Count(notices));
         }
 
@@ -143,7 +146,7 @@ namespace KPI.Tests
         {
             int refused = NewKPI(4, "列表服务甲", "review_pending"), kpi = NewKPI(4, "列表服务乙", "review_approved");
             int progress = NewKPI(4, "列表服务丙", "progress_of_reporting"), deleted = NewKPI(4, "列表服务丁", "review_pending");
-            _Site.Sql("INSERT INTO KPIProgress (KPIID, Quarter1Progress, KPIProgressState) VALUES (" + progress + ", '进度', 'processing')");
+            _Site.Sql("INSERT INTO KPIProgress (KPIID, Quarter1Progress, KPIProgressState) VALUES (@progress, '进度', 'processing')", new { progress });
             string mails = "MailReciever r JOIN MailMessage m ON m.MailID=r.MailID WHERE m.MailFrom='unit4' AND m.MailSubject LIKE '东城区人民政府申请修改%' AND r.Reciever IN ('admin','admin2')"
                 + " AND m.MailContent LIKE '%/KPIList.aspx?groupid=4\"%'";
             int before = _Site.Count(mails);
@@ -158,7 +161,7 @@ namespace KPI.Tests
             }
             Assert.Equal(before + 4, _Site.Count(mails));
             Assert.Equal("kpi_of_modification_applying\tprogress_of_modification_applying\t1",
-                _Site.Sql("SELECT (SELECT CurrentState FROM KPI WHERE KPIID=" + kpi + "), (SELECT CurrentState FROM KPI WHERE KPIID=" + progress + "), (SELECT IsDeleted FROM KPI WHERE KPIID=" + deleted + ")"));
+                _Site.Sql("SELECT (SELECT CurrentState FROM KPI WHERE KPIID=@kpi), (SELECT CurrentState FROM KPI WHERE KPIID=@progress), (SELECT IsDeleted FROM KPI WHERE KPIID=@deleted)", new { kpi, progress, deleted }));
             using (KpiClient admin = SignInTests.SignIn(_Site, "admin", "admin123"))
             {
                 Succeeds(admin, "ReviewNotApproved", "{\"id\":" + refused + "}");
@@ -166,14 +169,14 @@ namespace KPI.Tests
                 Succeeds(admin, "KPIProgressModificationRequestReview", "{\"id\":" + progress + ",\"approved\":true}");
             }
             Assert.Equal("review_not_approved\tkpi_of_modification_request_review_not_approved\tprogress_of_modification_request_review_approved",
-                _Site.Sql("SELECT (SELECT CurrentState FROM KPI WHERE KPIID=" + refused + "), (SELECT CurrentState FROM KPI WHERE KPIID=" + kpi + "), (SELECT CurrentState FROM KPI WHERE KPIID=" + progress + ")"));
+                _Site.Sql("SELECT (SELECT CurrentState FROM KPI WHERE KPIID=@refused), (SELECT CurrentState FROM KPI WHERE KPIID=@kpi), (SELECT CurrentState FROM KPI WHERE KPIID=@progress)", new { refused, kpi, progress }));
         }
 
         [Fact] // J16
         public void AdministratorSeesProgressDataAndExportsASheetPerGroup()
         {
             int id = NewKPI(4, "列表进度数据甲", "progress_of_reporting");
-            _Site.Sql("INSERT INTO KPIProgress (KPIID, Quarter1Progress, KPIProgressState) VALUES (" + id + ", '列表进度数据一季度', 'processing')");
+            _Site.Sql("INSERT INTO KPIProgress (KPIID, Quarter1Progress, KPIProgressState) VALUES (@id, '列表进度数据一季度', 'processing')", new { id });
             using (KpiClient unit = SignInTests.Portal(_Site, "unit4"))
             {
                 unit.Get("KPIProgressData.aspx");
@@ -193,7 +196,7 @@ namespace KPI.Tests
                 admin.Get("KPIProgressData.aspx");
                 html = admin.PostBack(new Dictionary<string, string> { { P + "ddlGroups", "4" } }, null, P + "ddlGroups");
                 Assert.Contains("列表进度数据甲", html);
-                Assert.DoesNotContain("2025年建成口袋公园10个", html);
+                Assert.DoesNotContain("建成口袋公园10个", html);
             }
         }
 

@@ -19,9 +19,9 @@ namespace KPI.Tests
             _Site = site;
         }
 
-        private string Sql(string sql)
+        private string Sql(string sql, object values = null)
         {
-            return _Site.Sql(sql);
+            return _Site.Sql(sql, values);
         }
 
         private KpiClient Admin()
@@ -32,13 +32,13 @@ namespace KPI.Tests
         private int NewKPI(string content, string state, string finish = YearEnd)
         {
             return int.Parse(Sql("INSERT INTO KPI (GroupID, KPIContent, ActionPlans, StartTime, FinishTime, ResponseDepartment, ResponsablePerson, RPTel, "
-                + "ResponsibleLeadership, RLTel, CurrentState, KPIAddTime, TheYear, CreateUserName) VALUES (6, '" + content + "', '计划', MAKEDATE(YEAR(NOW()),1), "
-                + finish + ", '部门', '责任人', '1', '领导', '2', '" + state + "', NOW(), YEAR(NOW()), 'unit6'); SELECT LAST_INSERT_ID();"));
+                + "ResponsibleLeadership, RLTel, CurrentState, KPIAddTime, TheYear, CreateUserName) VALUES (6, @content, '计划', MAKEDATE(YEAR(NOW()),1), "
+                + finish + ", '部门', '责任人', '1', '领导', '2', @state, NOW(), YEAR(NOW()), 'unit6'); SELECT LAST_INSERT_ID();", new { content, state }));
         }
 
         private void NewProgress(int id, string current, string other)
         {
-            Sql("INSERT INTO KPIProgress (KPIID, Quarter" + Q + "Progress, Quarter" + OQ + "Progress, KPIProgressState) VALUES (" + id + ", '" + current + "', '" + other + "', 'processing')");
+            Sql("INSERT INTO KPIProgress (KPIID, Quarter" + Q + "Progress, Quarter" + OQ + "Progress, KPIProgressState) VALUES (@id, @current, @other, 'processing')", new { id, current, other });
         }
 
         private static Dictionary<string, string> KPIForm(string content)
@@ -112,7 +112,7 @@ namespace KPI.Tests
                 Assert.EndsWith("KPIList.aspx?groupid=6", unit.Url);
             }
             Assert.Equal("工作流编辑新甲\treview_pending\treview_not_approved\t12345",
-                Sql("SELECT KPIContent, CurrentState, PreState, RPTel FROM KPI WHERE KPIID=" + id));
+                Sql("SELECT KPIContent, CurrentState, PreState, RPTel FROM KPI WHERE KPIID=@id", new { id }));
         }
 
         [Fact] // J9: pending edit after a granted request, empty field refused, delete, delete completely, other group refused
@@ -139,17 +139,17 @@ namespace KPI.Tests
                 Assert.EndsWith("KPIList.aspx?groupid=6", unit.Url);
             }
             Assert.Equal("工作流编辑原乙\tkpi_of_modification_modified_review_pending\tkpi_of_modification_request_review_approved",
-                Sql("SELECT KPIContent, CurrentState, PreState FROM KPI WHERE KPIID=" + granted));
-            Assert.Equal("工作流编辑新乙\t12345", Sql("SELECT UpdatedKPIContent, UpdatedRPTel FROM KPIForUpdate WHERE KPIID=" + granted));
-            Assert.Equal("1", Sql("SELECT IsDeleted FROM KPI WHERE KPIID=" + deleted));
-            Assert.Equal(0, _Site.Count("KPI WHERE KPIID=" + removed) + _Site.Count("KPIProgress WHERE KPIID=" + removed));
+                Sql("SELECT KPIContent, CurrentState, PreState FROM KPI WHERE KPIID=@granted", new { granted }));
+            Assert.Equal("工作流编辑新乙\t12345", Sql("SELECT UpdatedKPIContent, UpdatedRPTel FROM KPIForUpdate WHERE KPIID=@granted", new { granted }));
+            Assert.Equal("1", Sql("SELECT IsDeleted FROM KPI WHERE KPIID=@deleted", new { deleted }));
+            Assert.Equal(0, _Site.Count("KPI WHERE KPIID=@removed", new { removed }) + _Site.Count("KPIProgress WHERE KPIID=@removed", new { removed }));
         }
 
         private int ModifiedKPI(string name)
         {
             int id = NewKPI(name + "原", "kpi_of_modification_modified_review_pending");
-            Sql("INSERT INTO KPIForUpdate (KPIID, UpdatedKPIContent, UpdatedStartTime, UpdatedFinishTime, UpdatedRPTel) VALUES (" + id + ", '"
-                + name + "新', MAKEDATE(YEAR(NOW()),1), " + YearEnd + ", '99999')");
+            Sql("INSERT INTO KPIForUpdate (KPIID, UpdatedKPIContent, UpdatedStartTime, UpdatedFinishTime, UpdatedRPTel) VALUES (@id, CONCAT(@name, '新'), "
+                + "MAKEDATE(YEAR(NOW()),1), " + YearEnd + ", '99999')", new { id, name });
             return id;
         }
 
@@ -167,8 +167,8 @@ namespace KPI.Tests
                 Assert.EndsWith("KPIList.aspx?groupid=6", admin.Url);
             }
             Assert.Equal("工作流对比甲新\t99999\tkpi_of_modification_modified_review_approved",
-                Sql("SELECT KPIContent, RPTel, CurrentState FROM KPI WHERE KPIID=" + id));
-            Assert.Equal(0, _Site.Count("KPIForUpdate WHERE KPIID=" + id));
+                Sql("SELECT KPIContent, RPTel, CurrentState FROM KPI WHERE KPIID=@id", new { id }));
+            Assert.Equal(0, _Site.Count("KPIForUpdate WHERE KPIID=@id", new { id }));
             Assert.Equal(notices + 1, _Site.Count("LatestInfo WHERE UserName='unit6' AND Title LIKE '%KPI指标修改的已审核通过%'"));
         }
 
@@ -186,8 +186,8 @@ namespace KPI.Tests
                 admin.Get("KPIDetail.aspx?kpiid=" + id);
                 admin.PostBack(null, P + "btnNotAgree");
             }
-            Assert.Equal("工作流对比乙原\t1\tkpi_of_modification_modified_review_not_approved", Sql("SELECT KPIContent, RPTel, CurrentState FROM KPI WHERE KPIID=" + id));
-            Assert.Equal(0, _Site.Count("KPIForUpdate WHERE KPIID=" + id));
+            Assert.Equal("工作流对比乙原\t1\tkpi_of_modification_modified_review_not_approved", Sql("SELECT KPIContent, RPTel, CurrentState FROM KPI WHERE KPIID=@id", new { id }));
+            Assert.Equal(0, _Site.Count("KPIForUpdate WHERE KPIID=@id", new { id }));
         }
 
         [Fact] // J12
@@ -201,15 +201,15 @@ namespace KPI.Tests
                 unit.PostBack(Progress("工作流本季进度甲"), P + "btnSubmit");
                 Assert.EndsWith("KPIList.aspx?groupid=6", unit.Url);
             }
-            Assert.Equal("工作流本季进度甲\tprocessing", Sql("SELECT Quarter" + Q + "Progress, KPIProgressState FROM KPIProgress WHERE KPIID=" + id));
-            Assert.Equal((Q == 4 ? "progress_report_end" : "progress_of_reporting") + "\treview_approved", Sql("SELECT CurrentState, PreState FROM KPI WHERE KPIID=" + id));
+            Assert.Equal("工作流本季进度甲\tprocessing", Sql("SELECT Quarter" + Q + "Progress, KPIProgressState FROM KPIProgress WHERE KPIID=@id", new { id }));
+            Assert.Equal((Q == 4 ? "progress_report_end" : "progress_of_reporting") + "\treview_approved", Sql("SELECT CurrentState, PreState FROM KPI WHERE KPIID=@id", new { id }));
         }
 
         [Fact] // J12: empty refused, other quarters kept, read-only once reported, other states and finished KPIs refused
         public void ProgressReportKeepsOtherQuartersAndRefusesWhatItMustNotTake()
         {
             int id = NewKPI("工作流上报乙", "progress_of_reporting");
-            Sql("INSERT INTO KPIProgress (KPIID, Quarter" + OQ + "Progress, KPIProgressState) VALUES (" + id + ", '工作流上季进度乙', 'processing')");
+            Sql("INSERT INTO KPIProgress (KPIID, Quarter" + OQ + "Progress, KPIProgressState) VALUES (@id, '工作流上季进度乙', 'processing')", new { id });
             int reported = NewKPI("工作流上报戊", "progress_of_reporting");
             NewProgress(reported, "工作流已报进度戊", "进度");
             int pending = NewKPI("工作流上报丙", "review_pending"), finished = NewKPI("工作流上报丁", "review_approved", "NOW() - INTERVAL 1 DAY");
@@ -218,7 +218,7 @@ namespace KPI.Tests
                 unit.Get("ProgressReport.aspx?kpiid=" + id);
                 unit.PostBack(Progress(""), P + "btnSubmit");
                 Assert.Contains("ProgressReport.aspx", unit.Url);
-                Assert.Equal("NULL", Sql("SELECT IFNULL(Quarter" + Q + "Progress, 'NULL') FROM KPIProgress WHERE KPIID=" + id));
+                Assert.Equal("NULL", Sql("SELECT IFNULL(Quarter" + Q + "Progress, 'NULL') FROM KPIProgress WHERE KPIID=@id", new { id }));
                 unit.PostBack(Progress("工作流本季进度乙"), P + "btnSubmit");
                 unit.Get("ProgressReport.aspx?kpiid=" + reported);
                 Assert.Contains("工作流已报进度戊", unit.Html);
@@ -229,7 +229,7 @@ namespace KPI.Tests
                     Assert.EndsWith("KPIList.aspx?groupid=6", unit.Url);
                 }
             }
-            Assert.Equal("工作流本季进度乙\t工作流上季进度乙", Sql("SELECT Quarter" + Q + "Progress, Quarter" + OQ + "Progress FROM KPIProgress WHERE KPIID=" + id));
+            Assert.Equal("工作流本季进度乙\t工作流上季进度乙", Sql("SELECT Quarter" + Q + "Progress, Quarter" + OQ + "Progress FROM KPIProgress WHERE KPIID=@id", new { id }));
         }
 
         [Fact] // J13
@@ -244,10 +244,10 @@ namespace KPI.Tests
                 unit.PostBack(Progress("工作流新进度甲"), P + "btnSubmit");
                 Assert.EndsWith("KPIList.aspx?groupid=6", unit.Url);
             }
-            Assert.Equal("工作流原进度甲", Sql("SELECT Quarter" + Q + "Progress FROM KPIProgress WHERE KPIID=" + id));
-            Assert.Equal("工作流新进度甲", Sql("SELECT UpdatedQuarter" + Q + "Progress FROM KPIProgressForUpdate WHERE KPIID=" + id));
-            Assert.Equal("progress_of_modification_modified_review_pending", Sql("SELECT CurrentState FROM KPI WHERE KPIID=" + id));
-            Assert.Equal(2, _Site.Count("MailReciever r JOIN MailMessage m ON m.MailID=r.MailID WHERE m.MailFrom='unit6' AND m.MailContent LIKE '%ProgressDetail.aspx?kpiid=" + id + "\"%'"));
+            Assert.Equal("工作流原进度甲", Sql("SELECT Quarter" + Q + "Progress FROM KPIProgress WHERE KPIID=@id", new { id }));
+            Assert.Equal("工作流新进度甲", Sql("SELECT UpdatedQuarter" + Q + "Progress FROM KPIProgressForUpdate WHERE KPIID=@id", new { id }));
+            Assert.Equal("progress_of_modification_modified_review_pending", Sql("SELECT CurrentState FROM KPI WHERE KPIID=@id", new { id }));
+            Assert.Equal(2, _Site.Count("MailReciever r JOIN MailMessage m ON m.MailID=r.MailID WHERE m.MailFrom='unit6' AND m.MailContent LIKE CONCAT('%ProgressDetail.aspx?kpiid=', @id, '\"%')", new { id }));
         }
 
         [Fact] // J13: refused without a granted request and for an empty text
@@ -264,15 +264,15 @@ namespace KPI.Tests
                 unit.PostBack(Progress(""), P + "btnSubmit");
                 Assert.Contains("ProgressEdit.aspx", unit.Url);
             }
-            Assert.Equal(0, _Site.Count("KPIProgressForUpdate WHERE KPIID=" + granted));
-            Assert.Equal("progress_of_modification_request_review_approved", Sql("SELECT CurrentState FROM KPI WHERE KPIID=" + granted));
+            Assert.Equal(0, _Site.Count("KPIProgressForUpdate WHERE KPIID=@granted", new { granted }));
+            Assert.Equal("progress_of_modification_request_review_approved", Sql("SELECT CurrentState FROM KPI WHERE KPIID=@granted", new { granted }));
         }
 
         private int ModifiedProgress(string name)
         {
             int id = NewKPI(name, "progress_of_modification_modified_review_pending");
             NewProgress(id, name + "原", name + "上季");
-            Sql("INSERT INTO KPIProgressForUpdate (KPIID, UpdatedQuarter" + Q + "Progress, UpdateKPIProgressTime) VALUES (" + id + ", '" + name + "新', NOW())");
+            Sql("INSERT INTO KPIProgressForUpdate (KPIID, UpdatedQuarter" + Q + "Progress, UpdateKPIProgressTime) VALUES (@id, CONCAT(@name, '新'), NOW())", new { id, name });
             return id;
         }
 
@@ -289,9 +289,9 @@ namespace KPI.Tests
                 admin.PostBack(null, P + "btnAgree");
                 Assert.EndsWith("KPIList.aspx?groupid=6", admin.Url);
             }
-            Assert.Equal("工作流审进度甲新\t工作流审进度甲上季", Sql("SELECT Quarter" + Q + "Progress, Quarter" + OQ + "Progress FROM KPIProgress WHERE KPIID=" + id));
-            Assert.Equal(0, _Site.Count("KPIProgressForUpdate WHERE KPIID=" + id));
-            Assert.Equal("progress_of_modification_modified_review_approved", Sql("SELECT CurrentState FROM KPI WHERE KPIID=" + id));
+            Assert.Equal("工作流审进度甲新\t工作流审进度甲上季", Sql("SELECT Quarter" + Q + "Progress, Quarter" + OQ + "Progress FROM KPIProgress WHERE KPIID=@id", new { id }));
+            Assert.Equal(0, _Site.Count("KPIProgressForUpdate WHERE KPIID=@id", new { id }));
+            Assert.Equal("progress_of_modification_modified_review_approved", Sql("SELECT CurrentState FROM KPI WHERE KPIID=@id", new { id }));
             Assert.Equal(notices + 1, _Site.Count("LatestInfo WHERE UserName='unit6' AND Title LIKE '%进度修改的已审核通过%'"));
         }
 
@@ -309,9 +309,9 @@ namespace KPI.Tests
                 admin.Get("ProgressDetail.aspx?kpiid=" + id);
                 admin.PostBack(null, P + "btnNotAgree");
             }
-            Assert.Equal("工作流审进度乙原", Sql("SELECT Quarter" + Q + "Progress FROM KPIProgress WHERE KPIID=" + id));
-            Assert.Equal(0, _Site.Count("KPIProgressForUpdate WHERE KPIID=" + id));
-            Assert.Equal("progress_of_modification_modified_review_not_approved", Sql("SELECT CurrentState FROM KPI WHERE KPIID=" + id));
+            Assert.Equal("工作流审进度乙原", Sql("SELECT Quarter" + Q + "Progress FROM KPIProgress WHERE KPIID=@id", new { id }));
+            Assert.Equal(0, _Site.Count("KPIProgressForUpdate WHERE KPIID=@id", new { id }));
+            Assert.Equal("progress_of_modification_modified_review_not_approved", Sql("SELECT CurrentState FROM KPI WHERE KPIID=@id", new { id }));
         }
 
         [Fact] // J15
@@ -331,8 +331,8 @@ namespace KPI.Tests
                 }, P + "btnSubmit");
                 Assert.EndsWith("KPIList.aspx?groupid=6", admin.Url);
             }
-            Assert.Equal("工作流考核意见\t工作流备注\t良好", Sql("SELECT EndOfTheYearAssessment, KPIProgressRemark, KPIProgressState FROM KPIProgress WHERE KPIID=" + id));
-            Assert.Equal("end\tprogress_report_end", Sql("SELECT CurrentState, PreState FROM KPI WHERE KPIID=" + id));
+            Assert.Equal("工作流考核意见\t工作流备注\t良好", Sql("SELECT EndOfTheYearAssessment, KPIProgressRemark, KPIProgressState FROM KPIProgress WHERE KPIID=@id", new { id }));
+            Assert.Equal("end\tprogress_report_end", Sql("SELECT CurrentState, PreState FROM KPI WHERE KPIID=@id", new { id }));
             Assert.Equal(notices + 1, _Site.Count("LatestInfo WHERE UserName='unit6' AND Title LIKE '%已年底考核,结果为良好%'"));
         }
 

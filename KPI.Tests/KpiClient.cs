@@ -14,6 +14,7 @@ namespace KPI.Tests
     public class KpiClient : IDisposable
     {
         private readonly HttpClient _Http;
+        private readonly CookieContainer _Cookies = new CookieContainer();
         private readonly string _BaseUrl;
 
         /// <summary>The last page fetched, and where it was after redirects.</summary>
@@ -23,7 +24,7 @@ namespace KPI.Tests
         public KpiClient(SiteFixture site)
         {
             _BaseUrl = site.BaseUrl;
-            _Http = new HttpClient(new HttpClientHandler { CookieContainer = new CookieContainer(), AllowAutoRedirect = true });
+            _Http = new HttpClient(new HttpClientHandler { CookieContainer = _Cookies, AllowAutoRedirect = true });
         }
 
         public string Get(string path)
@@ -51,6 +52,12 @@ namespace KPI.Tests
             foreach (var f in form) multipart.Add(new StringContent(f.Value), f.Key);
             multipart.Add(new ByteArrayContent(content), fileField, fileName);
             return Send(new HttpRequestMessage(HttpMethod.Post, FormAction()) { Content = multipart });
+        }
+
+        /// <summary>Ends the browser session as closing the browser does: the session cookie goes, lasting cookies stay.</summary>
+        public void DropSessionCookie()
+        {
+            _Cookies.GetCookies(new Uri(_BaseUrl))["ASP.NET_SessionId"].Expired = true;
         }
 
         public HttpResponseMessage PostJson(string path, string json)

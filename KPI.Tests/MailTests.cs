@@ -53,9 +53,9 @@ namespace KPI.Tests
                 unit5.PostBackWithFile(new Dictionary<string, string> { { P + "hfMailRecievers", "4 5 visitor4" }, { P + "txtMailSubject", subject }, { P + "CKEditorMailContent", "<p>正文</p>" } },
                     P + "btnSend", P + "fuMailAtt", "j17att.txt", bytes);
                 Assert.EndsWith("/MailOutbox.aspx", unit5.Url);
-                string id = _Site.Sql("SELECT MailID FROM MailMessage WHERE MailSubject = '" + subject + "' AND MailFrom = 'unit5'");
-                Assert.Equal("unit4:0,visitor4:0", _Site.Sql("SELECT GROUP_CONCAT(CONCAT(Reciever, ':', IsRead) ORDER BY Reciever) FROM MailReciever WHERE MailID = " + id));
-                string att = _Site.Sql("SELECT MailAttFile FROM MailMessage WHERE MailID = " + id);
+                string id = _Site.Sql("SELECT MailID FROM MailMessage WHERE MailSubject = @subject AND MailFrom = 'unit5'", new { subject });
+                Assert.Equal("unit4:0,visitor4:0", _Site.Sql("SELECT GROUP_CONCAT(CONCAT(Reciever, ':', IsRead) ORDER BY Reciever) FROM MailReciever WHERE MailID = @id", new { id }));
+                string att = _Site.Sql("SELECT MailAttFile FROM MailMessage WHERE MailID = @id", new { id });
                 Assert.Matches("^mailattfile/" + DateTime.Now.ToString("yyyyMM") + "/j17att_[0-9a-f-]{36}\\.txt$", att);
 
                 using (KpiClient unit4 = SignInTests.Portal(_Site, "unit4"))
@@ -73,11 +73,11 @@ namespace KPI.Tests
                 Assert.Contains("删除成功", unit5.Html);
                 Assert.DoesNotContain("MailDetail.aspx?id=" + id + "\"", unit5.Html);
                 Assert.DoesNotContain("MailDetail.aspx?id=" + id + "\"", unit5.Get("MailSent.aspx"));
-                Assert.Equal("1\t2", _Site.Sql("SELECT MailIsDelete, (SELECT COUNT(*) FROM MailReciever WHERE MailID = " + id + ") FROM MailMessage WHERE MailID = " + id));
+                Assert.Equal("1\t2", _Site.Sql("SELECT MailIsDelete, (SELECT COUNT(*) FROM MailReciever WHERE MailID = @id) FROM MailMessage WHERE MailID = @id", new { id }));
             }
         }
 
-        // J17: a subject of only spaces counts as none and the mail is refused.
+        // J17: an empty subject is refused and no mail is stored.
         [Fact]
         public void MailWithoutSubjectIsRefused()
         {
@@ -87,7 +87,7 @@ namespace KPI.Tests
                 unit5.Get("WriteMail.aspx");
                 unit5.PostBack(new Dictionary<string, string> { { P + "hfMailRecievers", "4" }, { P + "txtMailSubject", "" }, { P + "CKEditorMailContent", content } }, P + "btnSend");
                 Assert.EndsWith("/WriteMail.aspx", unit5.Url);
-                Assert.Equal("0", _Site.Sql("SELECT COUNT(*) FROM MailMessage WHERE MailContent = '" + content + "'"));
+                Assert.Equal("0", _Site.Sql("SELECT COUNT(*) FROM MailMessage WHERE MailContent = @content", new { content }));
             }
         }
 
@@ -96,8 +96,9 @@ namespace KPI.Tests
         public void ReadingMarksReadLowersMenuCountRepliesAndDeletesOnlyReadersCopy()
         {
             string subject = "J21阅读邮件" + Guid.NewGuid().ToString("N").Substring(0, 6);
-            string id = _Site.Sql("INSERT INTO MailMessage (MailSubject, MailContent, MailFrom, MailSendTime, CreatedTime, MailIsDelete, MailRecievers) VALUES ('"
-                + subject + "', '<p>请阅</p>', 'unit5', NOW(), NOW(), 0, 'unit4'); SET @id = LAST_INSERT_ID(); INSERT INTO MailReciever (MailID, Reciever, IsRead) VALUES (@id, 'unit4', 0); SELECT @id;");
+            string id = _Site.Sql("INSERT INTO MailMessage (MailSubject, MailContent, MailFrom, MailSendTime, CreatedTime, MailIsDelete, MailRecievers) VALUES "
+                + "(@subject, '<p>请阅</p>', 'unit5', NOW(), NOW(), 0, 'unit4'); SELECT LAST_INSERT_ID();", new { subject });
+            _Site.Sql("INSERT INTO MailReciever (MailID, Reciever, IsRead) VALUES (@id, 'unit4', 0)", new { id });
             using (KpiClient unit4 = SignInTests.Portal(_Site, "unit4"))
             {
                 unit4.Get("MailInbox.aspx");
@@ -106,7 +107,7 @@ namespace KPI.Tests
                 Assert.Equal(_Site.Sql("SELECT COUNT(*) FROM MailReciever WHERE Reciever = 'unit4' AND IsRead = 0"), unread.ToString());
 
                 Assert.Contains(subject, unit4.Get("MailDetail.aspx?id=" + id));
-                Assert.Equal("1", _Site.Sql("SELECT IsRead FROM MailReciever WHERE MailID = " + id));
+                Assert.Equal("1", _Site.Sql("SELECT IsRead FROM MailReciever WHERE MailID = @id", new { id }));
                 unit4.Get("MailInbox.aspx");
                 Assert.Equal("已读", ReadState(unit4.Html, id));
                 Assert.Equal(unread - 1, MenuCount(unit4.Html));
@@ -121,7 +122,7 @@ namespace KPI.Tests
                 unit4.PostBack(null, P + "btnDelete");
                 Assert.EndsWith("/MailInbox.aspx", unit4.Url);
                 Assert.DoesNotContain("MailDetail.aspx?id=" + id + "\"", unit4.Html);
-                Assert.Equal("0\t0", _Site.Sql("SELECT MailIsDelete, (SELECT COUNT(*) FROM MailReciever WHERE MailID = " + id + ") FROM MailMessage WHERE MailID = " + id));
+                Assert.Equal("0\t0", _Site.Sql("SELECT MailIsDelete, (SELECT COUNT(*) FROM MailReciever WHERE MailID = @id) FROM MailMessage WHERE MailID = @id", new { id }));
             }
         }
 
@@ -146,7 +147,7 @@ namespace KPI.Tests
                 unit5.PostBack(new Dictionary<string, string> { { RowCheckBox(unit5.Html, oldest), "on" } }, P + "btnDelete");
                 Assert.Contains("删除成功", unit5.Html);
                 Assert.Contains("总记录: " + (total - 1), unit5.Html);
-                Assert.Equal("0\t0", _Site.Sql("SELECT MailIsDelete, (SELECT COUNT(*) FROM MailReciever WHERE MailID = " + oldest + ") FROM MailMessage WHERE MailID = " + oldest));
+                Assert.Equal("0\t0", _Site.Sql("SELECT MailIsDelete, (SELECT COUNT(*) FROM MailReciever WHERE MailID = @oldest) FROM MailMessage WHERE MailID = @oldest", new { oldest }));
 
                 pages = (total + 18) / 20;
                 unit5.Get("MailInboxEx.aspx");

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using System.Linq;
 using System.Text.RegularExpressions;
 using Xunit;
 
@@ -39,15 +38,15 @@ namespace KPI.Tests
                 admin.Get(job.Add);
                 admin.PostBack(new Dictionary<string, string> { { P + job.Field + "Title", word + "初稿" }, { P + job.Field + "Content", "<p>正文一</p>" } }, P + "btnSave");
                 Assert.EndsWith("/" + job.List, admin.Url);
-                string id = _Site.Sql("SELECT " + job.Id + " FROM " + job.Table + " WHERE " + job.Title + " = '" + word + "初稿'");
-                string added = _Site.Sql("SELECT " + job.Time + " FROM " + job.Table + " WHERE " + job.Id + " = " + id);
+                string id = _Site.Sql("SELECT " + job.Id + " FROM " + job.Table + " WHERE " + job.Title + " = CONCAT(@word, '初稿')", new { word });
+                string added = _Site.Sql("SELECT " + job.Time + " FROM " + job.Table + " WHERE " + job.Id + " = @id", new { id });
 
                 Assert.Contains(word + "初稿", admin.Get(job.Add + "?id=" + id));
                 admin.PostBack(new Dictionary<string, string> { { P + job.Field + "Title", word + "定稿" }, { P + job.Field + "Content", "<p>正文二</p>" } }, P + "btnSave");
                 Assert.EndsWith("/" + job.Detail + "?" + job.Query + "=" + id, admin.Url);
                 Assert.Contains(word + "定稿", admin.Html);
                 Assert.Contains("<p>正文二</p>", admin.Html);
-                Assert.Equal(added, _Site.Sql("SELECT " + job.Time + " FROM " + job.Table + " WHERE " + job.Id + " = " + id));
+                Assert.Equal(added, _Site.Sql("SELECT " + job.Time + " FROM " + job.Table + " WHERE " + job.Id + " = @id", new { id }));
 
                 Assert.Contains("总记录: 0", Search(admin, job, word + "无此词"));
                 Assert.Contains("总记录: 1", Search(admin, job, word));
@@ -59,7 +58,7 @@ namespace KPI.Tests
                 Assert.NotEqual("", check);
                 admin.PostBack(new Dictionary<string, string> { { P + "txttitle", word }, { check, "on" } }, P + "btnDeleteSelected");
                 Assert.Contains("showMessage('删除成功.')", admin.Html);
-                Assert.Equal("0", _Site.Sql("SELECT COUNT(*) FROM " + job.Table + " WHERE " + job.Id + " = " + id));
+                Assert.Equal("0", _Site.Sql("SELECT COUNT(*) FROM " + job.Table + " WHERE " + job.Id + " = @id", new { id }));
             }
         }
 
@@ -82,8 +81,8 @@ namespace KPI.Tests
             {
                 foreach (Job job in new[] { News, Policy })
                 {
-                    _Site.Sql("INSERT INTO " + job.Table + " (" + job.Title + ", " + job.Time + ", " + job.Time.Replace("Add", "Modify") + ") VALUES "
-                        + string.Join(", ", Enumerable.Range(1, 25).Select(i => "('翻页测试" + i + "', '2001-01-01' + INTERVAL " + i + " DAY, NOW())")));
+                    _Site.Sql("INSERT INTO " + job.Table + " (" + job.Title + ", " + job.Time + ", " + job.Time.Replace("Add", "Modify") + ") "
+                        + "SELECT CONCAT('翻页测试', seq), '2001-01-01' + INTERVAL seq DAY, NOW() FROM seq_1_to_25");
                     Assert.Contains("总记录: 25", Search(admin, job, "翻页测试"));
                     Assert.Equal(20, Regex.Matches(admin.Html, job.Detail + "\\?").Count);
                     admin.PostBack(new Dictionary<string, string> { { P + "txttitle", "翻页测试" } }, null, P + "PageControlPD$btnnext");

@@ -13,15 +13,20 @@ namespace KPI.Tests
             _Site = site;
         }
 
-        public static KpiClient SignIn(SiteFixture site, string userName, string password)
+        public static KpiClient SignIn(SiteFixture site, string userName, string password, bool autoLogin = false)
         {
             KpiClient client = new KpiClient(site);
             client.Get("Login.aspx");
-            client.PostBack(new Dictionary<string, string>
+            Dictionary<string, string> fields = new Dictionary<string, string>
             {
                 { "ctl00$MainContent$txtUserName", userName },
                 { "ctl00$MainContent$txtPwd", password }
-            }, "ctl00$MainContent$btnLogin");
+            };
+            if (autoLogin)
+            {
+                fields["ctl00$MainContent$chbAutoLogin"] = "on";
+            }
+            client.PostBack(fields, "ctl00$MainContent$btnLogin");
             return client;
         }
 
@@ -51,6 +56,20 @@ namespace KPI.Tests
             using (KpiClient client = SignIn(_Site, "nobody", "wrong"))
             {
                 Assert.Contains("showError('用户名不存在')", client.Html);
+            }
+        }
+
+        [Fact] // J1: auto login outlives the session, until a sign-in without it (here a portal entry) drops it
+        public void AutoLoginOutlivesTheSessionUntilASignInWithoutIt()
+        {
+            using (KpiClient client = SignIn(_Site, "super", "super123", true))
+            {
+                client.DropSessionCookie();
+                Assert.Contains("当前用户: super", client.Get("Index.aspx"));
+                client.Get("directpage.aspx?username=unit1");
+                client.DropSessionCookie();
+                client.Get("Index.aspx");
+                Assert.EndsWith("/Login.aspx", client.Url);
             }
         }
     }

@@ -1,6 +1,12 @@
 using System;
+using System.Collections.Generic;
+using System.Configuration;
 using System.Diagnostics;
+using System.Globalization;
 using System.IO;
+using System.Linq;
+using System.Reflection;
+using MySqlConnector;
 using Xunit;
 
 namespace KPI.Tests
@@ -34,30 +40,58 @@ namespace KPI.Tests
         }
 
         /// <summary>
-        /// Runs a statement on the test database and returns what the client prints (tab-separated, no header).
+        /// Runs statements on the test database, with the properties of values as @name parameters, and returns the
+        /// rows they select as the mariadb client prints them (tab-separated, one line a row, no header).
         /// </summary>
-        public string Sql(string sql)
+        public string Sql(string sql, object values = null)
         {
-            return Bash("mariadb", "-uroot -N --default-character-set=utf8mb4 kpi_test", sql).Trim();
+            using (MySqlConnection connection = new MySqlConnection(ConfigurationManager.ConnectionStrings["KPIDbContext"].ConnectionString))
+            using (MySqlCommand command = new MySqlCommand(sql, connection))
+            {
+                foreach (PropertyInfo p in values == null ? new PropertyInfo[0] : values.GetType().GetProperties())
+                {
+                    command.Parameters.AddWithValue("@" + p.Name, p.GetValue(values));
+                }
+                connection.Open();
+                List<string> rows = new List<string>();
+                using (MySqlDataReader reader = command.ExecuteReader())
+                {
+                    do
+                    {
+                        while (reader.Read())
+                        {
+                            rows.Add(string.Join("\t", Enumerable.Range(0, reader.FieldCount).Select(i => Text(reader.GetValue(i)))));
+                        }
+                    }
+                    while (reader.NextResult());
+                }
+                return string.Join("\n", rows);
+            }
+        }
+
+        private static string Text(object value)
+        {
+            if (value is DateTime) return ((DateTime)value).ToString("yyyy-MM-dd HH:mm:ss");
+            if (value is bool) return (bool)value ? "1" : "0";
+            return Convert.ToString(value, CultureInfo.InvariantCulture);
         }
 
         /// <summary>
         /// Counts the rows of "table WHERE ..." on the test database.
         /// </summary>
-        public int Count(string from)
+        public int Count(string from, object values = null)
         {
-            return int.Parse(Sql("SELECT COUNT(*) FROM " + from));
+            return int.Parse(Sql("SELECT COUNT(*) FROM " + from, values));
         }
 
-        private string Bash(string what, string args, string input = null)
+        private void Bash(string what, string args)
         {
             string command = what.EndsWith(".sh") ? "bash '" + Path.Combine(Root, what) + "'" : what + " " + args;
             ProcessStartInfo psi = new ProcessStartInfo("bash", "-c \"" + command.Replace("\"", "\\\"") + "\"")
             {
                 UseShellExecute = false,
                 RedirectStandardOutput = true,
-                RedirectStandardError = true,
-                RedirectStandardInput = true
+                RedirectStandardError = true
             };
             psi.EnvironmentVariables["KPI_PORT"] = Port.ToString();
             psi.EnvironmentVariables["KPI_FCGI_PORT"] = "9091";
@@ -67,8 +101,6 @@ namespace KPI.Tests
             psi.EnvironmentVariables["KPI_FRESH"] = "1";
             using (Process p = Process.Start(psi))
             {
-                p.StandardInput.Write(input ?? string.Empty);
-                p.StandardInput.Close();
                 string output = p.StandardOutput.ReadToEnd();
                 string error = p.StandardError.ReadToEnd();
                 p.WaitForExit();
@@ -76,7 +108,6 @@ namespace KPI.Tests
                 {
                     throw new InvalidOperationException(command + " failed: " + output + error);
                 }
-                return output;
             }
         }
 
