@@ -45,6 +45,7 @@ namespace KPI.Tests
             }
         }
 
+        // J4: a Chinese password signs in and one of other Chinese characters does not; a change posted after the sign-in is gone goes to Login
         [Fact]
         public void PasswordChangeChecksTheOldPasswordAndTheNewOneSignsIn()
         {
@@ -52,12 +53,19 @@ namespace KPI.Tests
             using (KpiClient client = SignInTests.SignIn(_Site, "super2", "super123"))
             {
                 client.Get("PasswordReset.aspx");
-                client.PostBack(Passwords("wrong", "neu456"), "ctl00$MainContent$btnUpdate");
+                client.PostBack(Passwords("wrong", "新密码456"), "ctl00$MainContent$btnUpdate");
                 Assert.Contains("showMessage('旧密码不对，请重试')", client.Html);
-                client.PostBack(Passwords("super123", "neu456"), "ctl00$MainContent$btnUpdate");
+                client.PostBack(Passwords("super123", "新密码456"), "ctl00$MainContent$btnUpdate");
                 Assert.Contains("showMessage('密码修改成功')", client.Html);
+                client.DropSessionCookie();
+                client.PostBack(Passwords("新密码456", "neu789"), "ctl00$MainContent$btnUpdate");
+                Assert.EndsWith("/Login.aspx", client.Url);
             }
-            using (KpiClient client = SignInTests.SignIn(_Site, "super2", "neu456"))
+            using (KpiClient client = SignInTests.SignIn(_Site, "super2", "旧口令456"))
+            {
+                Assert.Contains("showError('密码不正确')", client.Html);
+            }
+            using (KpiClient client = SignInTests.SignIn(_Site, "super2", "新密码456"))
             {
                 Assert.EndsWith("/Index.aspx", client.Url);
             }

@@ -1,5 +1,7 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
+using System.IO.Compression;
 using System.Linq;
 using System.Text.RegularExpressions;
 using Xunit;
@@ -53,7 +55,7 @@ namespace KPI.Tests
             }
         }
 
-        [Fact] // J6
+        [Fact] // J6: visitors are refused, also when one posts an administrator's list back; a postback after the sign-in is gone goes to Login
         public void UnitAdminLandsOnHisOwnGroupAndVisitorsAreRefused()
         {
             NewKPI(4, "列表本单位甲", "review_pending");
@@ -65,9 +67,17 @@ namespace KPI.Tests
                 Assert.DoesNotContain("<h3>市发展和改革委员会</h3>", html);
             }
             using (KpiClient visitor = SignInTests.Portal(_Site, "visitor4"))
+            using (KpiClient admin = SignInTests.SignIn(_Site, "admin", "admin123"))
             {
                 visitor.Get("KPIList.aspx?groupid=4");
                 Assert.EndsWith("/NoPermission.aspx", visitor.Url);
+                admin.Get("KPIList.aspx?groupid=4");
+                visitor.TakePage(admin);
+                visitor.PostBack(null);
+                Assert.EndsWith("/NoPermission.aspx", visitor.Url);
+                admin.DropSessionCookie();
+                admin.PostBack(null);
+                Assert.EndsWith("/Login.aspx", admin.Url);
             }
         }
 
@@ -109,7 +119,7 @@ namespace KPI.Tests
             }
         }
 
-        [Fact] // J7
+        [Fact] // J7; a visitor posting an administrator's page back is refused
         public void HistoricalDataShowsTheChosenYear()
         {
             NewKPI(4, "列表今年甲", "review_approved");
@@ -124,6 +134,12 @@ namespace KPI.Tests
                 Assert.Contains("建成口袋公园10个", html);
                 Assert.DoesNotContain("固定资产投资增长8%", html);
                 Assert.DoesNotContain("列表今年甲", html);
+                using (KpiClient visitor = SignInTests.Portal(_Site, "visitor4"))
+                {
+                    visitor.TakePage(admin);
+                    visitor.PostBack(null);
+                    Assert.EndsWith("/NoPermission.aspx", visitor.Url);
+                }
             }
         }
 
@@ -172,11 +188,11 @@ namespace KPI.Tests
                 _Site.Sql("SELECT (SELECT CurrentState FROM KPI WHERE KPIID=@refused), (SELECT CurrentState FROM KPI WHERE KPIID=@kpi), (SELECT CurrentState FROM KPI WHERE KPIID=@progress)", new { refused, kpi, progress }));
         }
 
-        [Fact] // J16
+        [Fact] // J16: the latest quarter's progress is shown and exported
         public void AdministratorSeesProgressDataAndExportsASheetPerGroup()
         {
             int id = NewKPI(4, "列表进度数据甲", "progress_of_reporting");
-            _Site.Sql("INSERT INTO KPIProgress (KPIID, Quarter1Progress, KPIProgressState) VALUES (@id, '列表进度数据一季度', 'processing')", new { id });
+            _Site.Sql("INSERT INTO KPIProgress (KPIID, Quarter1Progress, Quarter2Progress, KPIProgressState) VALUES (@id, '列表进度数据一季度', '列表进度数据二季度', 'processing')", new { id });
             using (KpiClient unit = SignInTests.Portal(_Site, "unit4"))
             {
                 unit.Get("KPIProgressData.aspx");
@@ -185,7 +201,7 @@ namespace KPI.Tests
             using (KpiClient admin = SignInTests.SignIn(_Site, "admin", "admin123"))
             {
                 string html = admin.Get("KPIProgressData.aspx");
-                Assert.Contains("列表进度数据一季度", html);
+                Assert.Contains("列表进度数据二季度", html);
                 Assert.Contains("全年完成重点项目投资120亿元", html);
                 Assert.Equal(_Site.Count("`Group`"), Sheets(admin.PostBack(null, P + "btnExport")));
                 admin.Get("KPIProgressData.aspx");
@@ -197,6 +213,14 @@ namespace KPI.Tests
                 html = admin.PostBack(new Dictionary<string, string> { { P + "ddlGroups", "4" } }, null, P + "ddlGroups");
                 Assert.Contains("列表进度数据甲", html);
                 Assert.DoesNotContain("建成口袋公园10个", html);
+                admin.PostBack(new Dictionary<string, string> { { P + "ddlGroups", "4" } }, P + "btnExport");
+                using (ZipArchive xlsx = new ZipArchive(new MemoryStream(admin.Bytes)))
+                using (StreamReader strings = new StreamReader(xlsx.GetEntry("xl/sharedStrings.xml").Open()))
+                {
+                    string text = strings.ReadToEnd();
+                    Assert.Contains("列表进度数据二季度", text);
+                    Assert.DoesNotContain("列表进度数据一季度", text);
+                }
             }
         }
 

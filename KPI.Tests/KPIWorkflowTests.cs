@@ -250,7 +250,7 @@ namespace KPI.Tests
             Assert.Equal(2, _Site.Count("MailReciever r JOIN MailMessage m ON m.MailID=r.MailID WHERE m.MailFrom='unit6' AND m.MailContent LIKE CONCAT('%ProgressDetail.aspx?kpiid=', @id, '\"%')", new { id }));
         }
 
-        [Fact] // J13: refused without a granted request and for an empty text
+        [Fact] // J13: refused without a granted request, for an empty text and to a visitor posting the unit admin's form
         public void ProgressEditRefusesOtherStatesAndEmptyText()
         {
             int reporting = NewKPI("工作流改进度乙", "progress_of_reporting"), granted = NewKPI("工作流改进度丙", "progress_of_modification_request_review_approved");
@@ -263,6 +263,12 @@ namespace KPI.Tests
                 unit.Get("ProgressEdit.aspx?kpiid=" + granted);
                 unit.PostBack(Progress(""), P + "btnSubmit");
                 Assert.Contains("ProgressEdit.aspx", unit.Url);
+                using (KpiClient visitor = SignInTests.Portal(_Site, "visitor6"))
+                {
+                    visitor.TakePage(unit);
+                    visitor.PostBack(Progress("访客进度"), P + "btnSubmit");
+                    Assert.EndsWith("/NoPermission.aspx", visitor.Url);
+                }
             }
             Assert.Equal(0, _Site.Count("KPIProgressForUpdate WHERE KPIID=@granted", new { granted }));
             Assert.Equal("progress_of_modification_request_review_approved", Sql("SELECT CurrentState FROM KPI WHERE KPIID=@granted", new { granted }));
@@ -336,22 +342,25 @@ namespace KPI.Tests
             Assert.Equal(notices + 1, _Site.Count("LatestInfo WHERE UserName='unit6' AND Title LIKE '%已年底考核,结果为良好%'"));
         }
 
-        [Fact] // J15: refused before the KPI finishes and to unit admins
+        [Fact] // J15: refused before the KPI finishes and to unit admins, also when one posts an administrator's form
         public void AppraisalIsRefusedBeforeTheFinishAndToUnitAdmins()
         {
             int running = NewKPI("工作流年底考核乙", "progress_report_end"), finished = NewKPI("工作流年底考核丙", "progress_report_end", "NOW() - INTERVAL 1 DAY");
             NewProgress(running, "进度", "进度");
             NewProgress(finished, "进度", "进度");
             using (KpiClient admin = Admin())
+            using (KpiClient unit = SignInTests.Portal(_Site, "unit6"))
             {
                 admin.Get("EndOfTheYearAppraisal.aspx?kpiid=" + running);
                 Assert.EndsWith("KPIList.aspx?groupid=6", admin.Url);
-            }
-            using (KpiClient unit = SignInTests.Portal(_Site, "unit6"))
-            {
                 unit.Get("EndOfTheYearAppraisal.aspx?kpiid=" + finished);
                 Assert.EndsWith("KPIList.aspx?groupid=6", unit.Url);
+                admin.Get("EndOfTheYearAppraisal.aspx?kpiid=" + finished);
+                unit.TakePage(admin);
+                unit.PostBack(new Dictionary<string, string> { { P + "rblKPIProgressState", "优秀" } }, P + "btnSubmit");
+                Assert.EndsWith("KPIList.aspx?groupid=6", unit.Url);
             }
+            Assert.Equal("progress_report_end", Sql("SELECT CurrentState FROM KPI WHERE KPIID=@finished", new { finished }));
         }
     }
 }

@@ -20,6 +20,8 @@ namespace KPI.Tests
         /// <summary>The last page fetched, and where it was after redirects.</summary>
         public string Html { get; private set; }
         public string Url { get; private set; }
+        /// <summary>The last response's body as it came, for files such as an export.</summary>
+        public byte[] Bytes { get; private set; }
 
         public KpiClient(SiteFixture site)
         {
@@ -54,6 +56,13 @@ namespace KPI.Tests
             return Send(new HttpRequestMessage(HttpMethod.Post, FormAction()) { Content = multipart });
         }
 
+        /// <summary>Takes over another browser's last page, so that a postback sends that page's form with this browser's cookies.</summary>
+        public void TakePage(KpiClient other)
+        {
+            Html = other.Html;
+            Url = other.Url;
+        }
+
         /// <summary>Ends the browser session as closing the browser does: the session cookie goes, lasting cookies stay.</summary>
         public void DropSessionCookie()
         {
@@ -71,6 +80,7 @@ namespace KPI.Tests
         {
             HttpResponseMessage response = _Http.SendAsync(request).Result;
             Url = response.RequestMessage.RequestUri.ToString();
+            Bytes = response.Content.ReadAsByteArrayAsync().Result;
             Html = response.Content.ReadAsStringAsync().Result;
             if (response.StatusCode != HttpStatusCode.OK)
             {

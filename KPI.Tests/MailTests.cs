@@ -41,7 +41,7 @@ namespace KPI.Tests
             return m.Groups[1].Success ? int.Parse(m.Groups[1].Value) : 0;
         }
 
-        // J17 + J19: a group mail reaches its document receiver (not the sender's own group) with the attachment; sender's delete hides only its copy.
+        // J17 + J19: a group mail reaches its document receiver (not the sender's own group) with the attachment, saved under its own extension; sender's delete hides only its copy.
         [Fact]
         public void GroupMailWithAttachmentReachesReceiversAndSenderDeletesOnlyOwnCopy()
         {
@@ -51,12 +51,12 @@ namespace KPI.Tests
             {
                 unit5.Get("WriteMail.aspx");
                 unit5.PostBackWithFile(new Dictionary<string, string> { { P + "hfMailRecievers", "4 5 visitor4" }, { P + "txtMailSubject", subject }, { P + "CKEditorMailContent", "<p>正文</p>" } },
-                    P + "btnSend", P + "fuMailAtt", "j17att.txt", bytes);
+                    P + "btnSend", P + "fuMailAtt", "j17att.v2.txt", bytes);
                 Assert.EndsWith("/MailOutbox.aspx", unit5.Url);
                 string id = _Site.Sql("SELECT MailID FROM MailMessage WHERE MailSubject = @subject AND MailFrom = 'unit5'", new { subject });
                 Assert.Equal("unit4:0,visitor4:0", _Site.Sql("SELECT GROUP_CONCAT(CONCAT(Reciever, ':', IsRead) ORDER BY Reciever) FROM MailReciever WHERE MailID = @id", new { id }));
                 string att = _Site.Sql("SELECT MailAttFile FROM MailMessage WHERE MailID = @id", new { id });
-                Assert.Matches("^mailattfile/" + DateTime.Now.ToString("yyyyMM") + "/j17att_[0-9a-f-]{36}\\.txt$", att);
+                Assert.Matches("^mailattfile/" + DateTime.Now.ToString("yyyyMM") + "/j17att\\.v2_[0-9a-f-]{36}\\.txt$", att);
 
                 using (KpiClient unit4 = SignInTests.Portal(_Site, "unit4"))
                 {
@@ -77,7 +77,7 @@ namespace KPI.Tests
             }
         }
 
-        // J17: an empty subject is refused and no mail is stored.
+        // J17: an empty subject, or an attachment of a type that is not allowed, is refused and no mail is stored.
         [Fact]
         public void MailWithoutSubjectIsRefused()
         {
@@ -87,18 +87,31 @@ namespace KPI.Tests
                 unit5.Get("WriteMail.aspx");
                 unit5.PostBack(new Dictionary<string, string> { { P + "hfMailRecievers", "4" }, { P + "txtMailSubject", "" }, { P + "CKEditorMailContent", content } }, P + "btnSend");
                 Assert.EndsWith("/WriteMail.aspx", unit5.Url);
+                unit5.PostBackWithFile(new Dictionary<string, string> { { P + "hfMailRecievers", "4" }, { P + "txtMailSubject", "页面附件" }, { P + "CKEditorMailContent", content } },
+                    P + "btnSend", P + "fuMailAtt", "j17page.aspx", Encoding.ASCII.GetBytes("j17"));
+                Assert.EndsWith("/WriteMail.aspx", unit5.Url);
+                Assert.Contains("不允许的附件类型.", unit5.Html);
                 Assert.Equal("0", _Site.Sql("SELECT COUNT(*) FROM MailMessage WHERE MailContent = @content", new { content }));
             }
         }
 
-        // J18 + J21 + J22: listed unread; reading marks it read and drops the menu count; reply prefills; delete removes only the reader's copy.
+        // J18 + J21 + J22: listed unread; reading marks it read and drops the menu count, shows the body without a style block; reply prefills with the sender's name as text;
+        // delete removes only the reader's copy; other users can neither read nor reply to it, and an unknown id goes to the inbox.
         [Fact]
         public void ReadingMarksReadLowersMenuCountRepliesAndDeletesOnlyReadersCopy()
         {
             string subject = "J21阅读邮件" + Guid.NewGuid().ToString("N").Substring(0, 6);
             string id = _Site.Sql("INSERT INTO MailMessage (MailSubject, MailContent, MailFrom, MailSendTime, CreatedTime, MailIsDelete, MailRecievers) VALUES "
-                + "(@subject, '<p>请阅</p>', 'unit5', NOW(), NOW(), 0, 'unit4'); SELECT LAST_INSERT_ID();", new { subject });
-            _Site.Sql("INSERT INTO MailReciever (MailID, Reciever, IsRead) VALUES (@id, 'unit4', 0)", new { id });
+                + "(@subject, '<p>请阅</p><style>p { color: red; }</style>', 'unit5', NOW(), NOW(), 0, 'unit4'); SELECT LAST_INSERT_ID();", new { subject });
+            _Site.Sql("INSERT INTO MailReciever (MailID, Reciever, IsRead) VALUES (@id, 'unit4', 0); UPDATE PortalUser SET C_Name = '陈静 <西城区>' WHERE Username = 'unit5'", new { id });
+            using (KpiClient unit3 = SignInTests.Portal(_Site, "unit3"))
+            {
+                unit3.Get("MailDetail.aspx?id=" + id);
+                Assert.EndsWith("/MailInbox.aspx", unit3.Url);
+                Assert.DoesNotContain(subject, unit3.Get("WriteMail.aspx?mailid=" + id));
+                unit3.Get("MailDetail.aspx?id=0");
+                Assert.EndsWith("/MailInbox.aspx", unit3.Url);
+            }
             using (KpiClient unit4 = SignInTests.Portal(_Site, "unit4"))
             {
                 unit4.Get("MailInbox.aspx");
@@ -107,6 +120,8 @@ namespace KPI.Tests
                 Assert.Equal(_Site.Sql("SELECT COUNT(*) FROM MailReciever WHERE Reciever = 'unit4' AND IsRead = 0"), unread.ToString());
 
                 Assert.Contains(subject, unit4.Get("MailDetail.aspx?id=" + id));
+                Assert.Contains("<p>请阅</p>", unit4.Html);
+                Assert.DoesNotContain("<style>p", unit4.Html);
                 Assert.Equal("1", _Site.Sql("SELECT IsRead FROM MailReciever WHERE MailID = @id", new { id }));
                 unit4.Get("MailInbox.aspx");
                 Assert.Equal("已读", ReadState(unit4.Html, id));
@@ -117,6 +132,7 @@ namespace KPI.Tests
                 Assert.EndsWith("/WriteMail.aspx?mailid=" + id, unit4.Url);
                 Assert.Equal("回复: " + subject, Value(unit4.Html, P + "txtMailSubject"));
                 Assert.Equal("unit5", Value(unit4.Html, P + "hfMailRecievers"));
+                Assert.Contains("陈静 &lt;西城区&gt;", unit4.Html);
 
                 unit4.Get("MailDetail.aspx?id=" + id);
                 unit4.PostBack(null, P + "btnDelete");

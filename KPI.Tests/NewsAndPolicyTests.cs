@@ -74,15 +74,14 @@ namespace KPI.Tests
             AddEditSearchHomeDelete(Policy, "公告测试乙");
         }
 
-        [Fact]
+        [Fact] // J23, J24: rows never modified (no modify time) are listed too
         public void NextPageOfASearchShowsTheRowsPastTheFirstTwenty()
         {
             using (KpiClient admin = SignInTests.SignIn(_Site, "admin", "admin123"))
             {
                 foreach (Job job in new[] { News, Policy })
                 {
-                    _Site.Sql("INSERT INTO " + job.Table + " (" + job.Title + ", " + job.Time + ", " + job.Time.Replace("Add", "Modify") + ") "
-                        + "SELECT CONCAT('翻页测试', seq), '2001-01-01' + INTERVAL seq DAY, NOW() FROM seq_1_to_25");
+                    _Site.Sql("INSERT INTO " + job.Table + " (" + job.Title + ", " + job.Time + ") SELECT CONCAT('翻页测试', seq), '2001-01-01' + INTERVAL seq DAY FROM seq_1_to_25");
                     Assert.Contains("总记录: 25", Search(admin, job, "翻页测试"));
                     Assert.Equal(20, Regex.Matches(admin.Html, job.Detail + "\\?").Count);
                     admin.PostBack(new Dictionary<string, string> { { P + "txttitle", "翻页测试" } }, null, P + "PageControlPD$btnnext");

@@ -21,7 +21,7 @@ namespace DataAccess
             string encryt = string.Empty;
             try
             {
-                byte[] strBytes = Encoding.ASCII.GetBytes(s);
+                byte[] strBytes = Encoding.UTF8.GetBytes(s);
                 TripleDESCryptoServiceProvider des = new TripleDESCryptoServiceProvider();
                 //断言加密服务提供程序（CSP）提供的加密服务是密码散列服务
                 MD5CryptoServiceProvider provide = new MD5CryptoServiceProvider();
@@ -60,7 +60,7 @@ namespace DataAccess
                 des.Key = provide.ComputeHash(Encoding.ASCII.GetBytes("cryptoKey"));
                 des.IV = IV;
                 //进行解密字符串
-                decryptString = Encoding.ASCII.GetString(des.CreateDecryptor().TransformFinalBlock(bytes, 0, bytes.Length));
+                decryptString = Encoding.UTF8.GetString(des.CreateDecryptor().TransformFinalBlock(bytes, 0, bytes.Length));
             }
             catch
             {

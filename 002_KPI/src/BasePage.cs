@@ -81,7 +81,7 @@ namespace KPI
             string kpiIndexUrl = string.Empty;
             if (groupID > 0 && !string.IsNullOrWhiteSpace(createUserName))
             {
-                kpiIndexUrl = KPISiteContext.Current.RequestURL + "KPIList.aspx?groupid=" + groupID.ToString() + "&username=" + createUserName;
+                kpiIndexUrl = KPISiteContext.Current.RequestURL + "KPIList.aspx?groupid=" + groupID.ToString() + "&username=" + HttpUtility.UrlEncode(createUserName);
             }
             return kpiIndexUrl;
         }

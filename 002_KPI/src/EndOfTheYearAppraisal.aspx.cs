@@ -46,25 +46,22 @@ namespace KPI
         }
         protected void Page_Init(object sender, EventArgs e)
         {
-            if (!Page.IsPostBack)
+            bool canLoadPage = false;
+            if (this.TheCurrentLoginUser != null
+                && this.TheCurrentLoginUser.RoleName.Equals("administrators") && TheKPI != null)
             {
-                bool canLoadPage = false;
-                if (this.TheCurrentLoginUser != null
-                    && this.TheCurrentLoginUser.RoleName.Equals("administrators"))
+                if ((TheKPI.CurrentState == "progress_report_end"
+              && TheKPI.FinishTime.HasValue
+              && TheKPI.FinishTime < System.DateTime.Now)
+               || TheKPI.CurrentState == "year_end_assessment_in_progress")
                 {
-                    if ((TheKPI.CurrentState == "progress_report_end"
-                  && TheKPI.FinishTime.HasValue
-                  && TheKPI.FinishTime < System.DateTime.Now)
-                   || TheKPI.CurrentState == "year_end_assessment_in_progress")
-                    {
-                        canLoadPage = true;
-                    }
+                    canLoadPage = true;
                 }
+            }
 
-                if (!canLoadPage)
-                {
-                    Response.Redirect("~/KPIList.aspx?groupid=" + TheKPI.GroupID);
-                }
+            if (!canLoadPage)
+            {
+                Response.Redirect(TheKPI != null ? "~/KPIList.aspx?groupid=" + TheKPI.GroupID : "~/KPIList.aspx");
             }
         }
 

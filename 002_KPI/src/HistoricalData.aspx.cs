@@ -39,16 +39,13 @@ namespace KPI
         }
         protected void Page_Init(object sender, EventArgs e)
         {
-            if (!this.IsPostBack)
+            if (this.TheCurrentLoginUser == null)
             {
-                if (this.TheCurrentLoginUser == null)
-                {
-                    this.Response.Redirect("~/Login.aspx");
-                }
-                if (TheCurrentLoginUser.RoleName.Equals("visitors"))
-                {
-                    this.Response.Redirect("~/NoPermission.aspx");
-                }
+                this.Response.Redirect("~/Login.aspx");
+            }
+            if (TheCurrentLoginUser.RoleName.Equals("visitors"))
+            {
+                this.Response.Redirect("~/NoPermission.aspx");
             }
         }
         protected void Page_Load(object sender, EventArgs e)

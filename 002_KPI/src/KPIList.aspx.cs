@@ -30,15 +30,15 @@ namespace KPI {
 
         #region Init And Load events
         protected void Page_Init(object sender, EventArgs e) {
+            // 需要登录才能操作.
+            if (TheCurrentLoginUser == null) {
+                Response.Redirect("~/Login.aspx");
+            }
+            // visitors角色的用户无权操作.
+            if (TheCurrentLoginUser.RoleName.Equals("visitors")) {
+                Response.Redirect("~/NoPermission.aspx");
+            }
             if (!IsPostBack) {
-                // 需要登录才能操作.
-                if (TheCurrentLoginUser == null) {
-                    Response.Redirect("~/Login.aspx");
-                }
-                // visitors角色的用户无权操作.
-                if (TheCurrentLoginUser.RoleName.Equals("visitors")) {
-                    Response.Redirect("~/NoPermission.aspx");
-                }
                 // 如果没有提供groupid，trasfer到显示当前用户部门下面的kpi列表.
                 if (this.TheGroupID == 0 && this.CurrentUserGroupID > 0) {
                     Server.Transfer("~/KPIList.aspx?groupid=" + this.CurrentUserGroupID.ToString());

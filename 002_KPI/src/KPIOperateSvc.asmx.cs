@@ -294,7 +294,7 @@ namespace KPI
             string indexUrl = string.Empty;
             if (groupID > 0 && !string.IsNullOrWhiteSpace(createUserName))
             {
-                indexUrl = KPISiteContext.Current.RequestURL + "KPIList.aspx?groupid=" + groupID.ToString() + "&username=" + createUserName;
+                indexUrl = KPISiteContext.Current.RequestURL + "KPIList.aspx?groupid=" + groupID.ToString() + "&username=" + HttpUtility.UrlEncode(createUserName);
             }
             return indexUrl;
         }

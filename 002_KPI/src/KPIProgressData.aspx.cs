@@ -152,7 +152,7 @@ namespace KPI {
                 //添加表头和表头样式  
                 IRow headerRow = sheet.CreateRow(0);
                 IFont font = (IFont)sheet.Workbook.CreateFont();
-                font.Boldweight = 18;
+                font.Boldweight = (short)FontBoldWeight.Bold;
                 font.FontHeightInPoints = 18;
                 ICellStyle headStyle = (ICellStyle)sheet.Workbook.CreateCellStyle();
                 headStyle.SetFont(font);
@@ -198,17 +198,17 @@ namespace KPI {
                     ICell cellProgressContent = row.CreateCell(3);
                     cellProgressContent.CellStyle = leftStyle;
                     if (kpi.TheKPIProgress != null) {
-                        if (!String.IsNullOrWhiteSpace(kpi.TheKPIProgress.Quarter1Progress)) {
-                            cellProgressContent.SetCellValue(CommonHelper.HtmlStripTags(kpi.TheKPIProgress.Quarter1Progress));
-                        }
-                        else if (!String.IsNullOrWhiteSpace(kpi.TheKPIProgress.Quarter2Progress)) {
-                            cellProgressContent.SetCellValue(CommonHelper.HtmlStripTags(kpi.TheKPIProgress.Quarter2Progress));
+                        if (!String.IsNullOrWhiteSpace(kpi.TheKPIProgress.Quarter4Progress)) {
+                            cellProgressContent.SetCellValue(CommonHelper.HtmlStripTags(kpi.TheKPIProgress.Quarter4Progress));
                         }
                         else if (!String.IsNullOrWhiteSpace(kpi.TheKPIProgress.Quarter3Progress)) {
                             cellProgressContent.SetCellValue(CommonHelper.HtmlStripTags(kpi.TheKPIProgress.Quarter3Progress));
                         }
-                        else if (!String.IsNullOrWhiteSpace(kpi.TheKPIProgress.Quarter4Progress)) {
-                            cellProgressContent.SetCellValue(CommonHelper.HtmlStripTags(kpi.TheKPIProgress.Quarter4Progress));
+                        else if (!String.IsNullOrWhiteSpace(kpi.TheKPIProgress.Quarter2Progress)) {
+                            cellProgressContent.SetCellValue(CommonHelper.HtmlStripTags(kpi.TheKPIProgress.Quarter2Progress));
+                        }
+                        else if (!String.IsNullOrWhiteSpace(kpi.TheKPIProgress.Quarter1Progress)) {
+                            cellProgressContent.SetCellValue(CommonHelper.HtmlStripTags(kpi.TheKPIProgress.Quarter1Progress));
                         }
                     }
                 }

@@ -4,6 +4,8 @@ using System.Web;
 using System.Web.UI;
 using System.Web.UI.WebControls;
 using System.IO;
+using System.Linq;
+using Ganss.Xss;
 using DataAccess;
 using DataAccess.Models;
 using DataAccess.Repository;
@@ -34,6 +36,12 @@ namespace KPI
                         _MailRepository = new MailRepository();
                     }
                     theTheMailMeessage = _MailRepository.GetTheMailMessage(TheMailID);
+                    // 只有发件人和收件人可以查看.
+                    if (theTheMailMeessage != null && !theTheMailMeessage.MailFrom.Equals(TheCurrentLoginUser.UserName)
+                        && !(theTheMailMeessage.MailRecievers ?? string.Empty).Split(' ').Contains(TheCurrentLoginUser.UserName))
+                    {
+                        theTheMailMeessage = null;
+                    }
                 }
 
                 return theTheMailMeessage;
@@ -47,6 +55,10 @@ namespace KPI
             if (TheCurrentLoginUser == null)
             {
                 Response.Redirect("~/Login.aspx");
+            }
+            else if (TheMailMeessage == null)
+            {
+                Response.Redirect("~/MailInbox.aspx");
             }
         }
 
@@ -145,8 +157,8 @@ namespace KPI
             {
                 lMailSubject.Text = TheMailMeessage.MailSubject;
                 lMailSender.Text = TheMailMeessage.MailFrom;
-                lMailSentTime.Text = TheMailMeessage.MailSendTime.ToString("yyyy年MM月dd日 hh时mm分");
-                lMailContent.Text = TheMailMeessage.MailContent;
+                lMailSentTime.Text = TheMailMeessage.MailSendTime.ToString("yyyy年MM月dd日 HH时mm分");
+                lMailContent.Text = new HtmlSanitizer().Sanitize(TheMailMeessage.MailContent ?? string.Empty);
                 if (!string.IsNullOrWhiteSpace(TheMailMeessage.MailAttFile))
                 {
                     string theBeginURL = this.GetTheURL();

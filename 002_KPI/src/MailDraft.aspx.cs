@@ -223,10 +223,11 @@ namespace KPI
             {
                 PageIndex = PageIndex + 1;
                 // TotalPages queries the incremented index, which may be out of range; the index
-                // is clamped to the last page.
+                // is clamped to the last page and the out-of-range rows are dropped.
                 if (PageIndex > this.TotalPages)
                 {
                     PageIndex = TotalPages;
+                    _DataSource = null;
                 }
                 txtGotoPage.Text = this.PageIndex.ToString();
             }

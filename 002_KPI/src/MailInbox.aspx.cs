@@ -191,10 +191,12 @@ namespace KPI
             {
                 PageIndex = PageIndex + 1;
                 // TotalPages runs the query for the index already incremented, which may be past
-                // the end; the index is then clamped back to the last page.
+                // the end; the index is then clamped back to the last page, whose rows PreRender
+                // fetches again.
                 if (PageIndex > this.TotalPages)
                 {
                     PageIndex = TotalPages;
+                    _DataSource = null;
                 }
                 txtGotoPage.Text = this.PageIndex.ToString();
             }

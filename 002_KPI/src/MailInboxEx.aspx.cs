@@ -228,10 +228,11 @@ namespace KPI
             {
                 PageIndex = PageIndex + 1;
                 // TotalPages is computed with the incremented, possibly out-of-range index; the
-                // index is then clamped.
+                // index is then clamped and the out-of-range rows are dropped.
                 if (PageIndex > this.TotalPages)
                 {
                     PageIndex = TotalPages;
+                    _DataSource = null;
                 }
                 txtGotoPage.Text = this.PageIndex.ToString();
             }

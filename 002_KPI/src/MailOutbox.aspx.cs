@@ -168,6 +168,7 @@ namespace KPI
                 if (PageIndex > TotalPages)
                 {
                     PageIndex = TotalPages;
+                    _DataSource = null;
                 }
                 txtGotoPage.Text = PageIndex.ToString();
 

@@ -217,10 +217,11 @@ namespace KPI
             {
                 PageIndex = PageIndex + 1;
                 // TotalPages queries the index after the increment; the index is then clamped to
-                // the last page.
+                // the last page and the out-of-range rows are dropped.
                 if (PageIndex > this.TotalPages)
                 {
                     PageIndex = TotalPages;
+                    _DataSource = null;
                 }
                 txtGotoPage.Text = this.PageIndex.ToString();
             }

@@ -12,20 +12,18 @@ namespace KPI {
         private IUserRepository _UserRepository;
 
         protected void Page_Init(object sender, EventArgs e) {
-            if (!IsPostBack) {
-                bool needRedirect = false;
-                if (TheCurrentLoginUser == null) {
+            bool needRedirect = false;
+            if (TheCurrentLoginUser == null) {
+                needRedirect = true;
+            }
+            else {
+                if (TheCurrentLoginUser.RoleName.Equals("unitadministrators")
+                    || TheCurrentLoginUser.RoleName.Equals("visitors")) {
                     needRedirect = true;
                 }
-                else {
-                    if (TheCurrentLoginUser.RoleName.Equals("unitadministrators")
-                        || TheCurrentLoginUser.RoleName.Equals("visitors")) {
-                        needRedirect = true;
-                    }
-                }               
-                if (needRedirect) {
-                    Response.Redirect("Login.aspx");
-                }
+            }               
+            if (needRedirect) {
+                Response.Redirect("Login.aspx");
             }
         }
         protected void Page_Load(object sender, EventArgs e) {

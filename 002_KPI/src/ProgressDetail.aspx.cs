@@ -41,7 +41,7 @@ namespace KPI
         {
             if (!this.CheckPermission())
             {
-                Response.Redirect("~/KPIList.aspx?groupid=" + this.TheKPI.GroupID.ToString());
+                Response.Redirect(this.TheKPI != null ? "~/KPIList.aspx?groupid=" + this.TheKPI.GroupID.ToString() : "~/KPIList.aspx");
             }
             else
             {

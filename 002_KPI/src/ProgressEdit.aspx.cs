@@ -104,19 +104,17 @@ namespace KPI {
         #endregion
         #region Init And Load Events
         protected void Page_Init(object sender, EventArgs e) {
-            if (!IsPostBack) {
-                // 需要登录才能操作.
-                bool canEdit = false;
-                if (TheCurrentLoginUser != null && TheCurrentLoginUser.RoleName.Equals("unitadministrators")
-                    && TheKPI != null) {
-                    canEdit = this.TheKPI.CurrentState == "progress_of_modification_request_review_approved"
-                        || this.TheKPI.CurrentState == "progress_of_modification_modified_review_pending"
-                        || this.TheKPI.CurrentState == "progress_of_modification_modified_review_not_approved";
-                }
-              
-                if (!canEdit) {
-                    Response.Redirect(TheKPI != null ? "~/KPIList.aspx?groupid=" + TheKPI.GroupID.ToString() : "~/KPIList.aspx");
-                }
+            // 需要登录才能操作.
+            bool canEdit = false;
+            if (TheCurrentLoginUser != null && TheCurrentLoginUser.RoleName.Equals("unitadministrators")
+                && TheKPI != null) {
+                canEdit = this.TheKPI.CurrentState == "progress_of_modification_request_review_approved"
+                    || this.TheKPI.CurrentState == "progress_of_modification_modified_review_pending"
+                    || this.TheKPI.CurrentState == "progress_of_modification_modified_review_not_approved";
+            }
+          
+            if (!canEdit) {
+                Response.Redirect(TheKPI != null ? "~/KPIList.aspx?groupid=" + TheKPI.GroupID.ToString() : "~/KPIList.aspx");
             }
         }
 

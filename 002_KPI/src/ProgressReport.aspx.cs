@@ -42,7 +42,7 @@ namespace KPI
         {
             bool canReport = false;
 
-            if (this.TheCurrentLoginUser != null && this.TheCurrentLoginUser.RoleName.Equals("unitadministrators"))
+            if (this.TheCurrentLoginUser != null && this.TheCurrentLoginUser.RoleName.Equals("unitadministrators") && this.TheKPI != null)
             {
                 if (this.TheKPI.CurrentState == "review_approved"
                     || this.TheKPI.CurrentState == "kpi_of_modification_request_review_not_approved"
@@ -60,7 +60,7 @@ namespace KPI
 
             if (!canReport)
             {
-                Response.Redirect("~/KPIList.aspx?groupid=" + this.TheKPI.GroupID.ToString());
+                Response.Redirect(this.TheKPI != null ? "~/KPIList.aspx?groupid=" + this.TheKPI.GroupID.ToString() : "~/KPIList.aspx");
             }
         }
 

@@ -5,6 +5,7 @@ using System.Web.UI;
 using System.Web.UI.WebControls;
 using System.Web.UI.HtmlControls;
 using System.IO;
+using System.Linq;
 using DataAccess.Repository;
 using CKFinder;
 using DataAccess.Models;
@@ -36,6 +37,12 @@ namespace KPI
                             _MailRepository = new MailRepository();
                         }
                         _TheMailMessage = _MailRepository.GetTheMailMessage(TheMailID);
+                        // 只能回复自己发出或收到的邮件.
+                        if (_TheMailMessage != null && !_TheMailMessage.MailFrom.Equals(TheCurrentLoginUser.UserName)
+                            && !(_TheMailMessage.MailRecievers ?? string.Empty).Split(' ').Contains(TheCurrentLoginUser.UserName))
+                        {
+                            _TheMailMessage = new MailMessage();
+                        }
                     }
                     else
                     {
@@ -45,6 +52,11 @@ namespace KPI
                 return _TheMailMessage;
             }
         }
+        /// <summary>
+        /// 允许上传的附件类型
+        /// </summary>
+        private static readonly string[] AttFileTypes = { ".doc", ".docx", ".xls", ".xlsx", ".ppt", ".pptx", ".wps", ".et", ".pdf", ".txt",
+            ".zip", ".rar", ".7z", ".jpg", ".jpeg", ".png", ".gif", ".bmp" };
         public string MailAttPhysicalPath
         {
             get
@@ -95,6 +107,10 @@ namespace KPI
             if (this.Page.IsValid)
             {
                 string attFile = ProcessAttFile();
+                if (attFile == null)
+                {
+                    return;
+                }
                 DataAccess.Models.MailMessage theMailMessage = new DataAccess.Models.MailMessage();
                 if (!string.IsNullOrWhiteSpace(attFile))
                 {
@@ -201,11 +217,17 @@ namespace KPI
                     try
                     {
                         string fileName = GetFileRealName(this.fuMailAtt.FileName);
+                        if (Array.IndexOf(AttFileTypes, Path.GetExtension(fileName).ToLowerInvariant()) < 0)
+                        {
+                            this.ShowMessage("不允许的附件类型.", true);
+                            return null;
+                        }
                         attFilePath = MailAttFolder + "/" + fileName;
                         fuMailAtt.SaveAs(MailAttPhysicalPath + "/" + fileName);
                     }
                     catch (Exception ex)
                     {
+                        attFilePath = null;
                         this.ShowMessage(ex.Message, true);
                     }
                 }
@@ -218,7 +240,7 @@ namespace KPI
             if (!string.IsNullOrWhiteSpace(fileName))
             {
                 string justFileName = Path.GetFileName(fileName);
-                newFileName = justFileName.Split(new char[] { '.' })[0] + "_" + Guid.NewGuid().ToString() + "." + justFileName.Split(new char[] { '.' })[1];
+                newFileName = Path.GetFileNameWithoutExtension(justFileName) + "_" + Guid.NewGuid().ToString() + Path.GetExtension(justFileName);
             }
             return newFileName;
         }
@@ -247,7 +269,7 @@ namespace KPI
                     }
                 }
                 this.writemail_recievercontainer_recievers.InnerHtml = "<div class='selectedgroupcontainer' onclick='selectedgroupcontainer_click(this);' title='点击移除'><span class='selectedgroup'>" 
-                    + strUserCName + "</span><input type='hidden' id='user" + userName + "' value='" + userName + "'></input></div>";
+                    + HttpUtility.HtmlEncode(strUserCName) + "</span><input type='hidden' id='user" + HttpUtility.HtmlEncode(userName) + "' value='" + HttpUtility.HtmlEncode(userName) + "'></input></div>";
 
                 this.txtMailSubject.Text = "回复: " + TheMailMessage.MailSubject;
                 this.CKEditorMailContent.Text = "<br /><br /><hr />" + TheMailMessage.MailContent;

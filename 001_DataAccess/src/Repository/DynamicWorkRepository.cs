@@ -87,8 +87,8 @@ namespace DataAccess.Repository
                 w.WorkNewsID = Convert.ToInt32(item["WorkNewsID"]);
                 w.WorkNewsTitle = item["WorkNewsTitle"].ToString();
                 w.WorkNewsContent = item["WorkNewsContent"].ToString();
-                w.WorkNewsAddTime = Convert.ToDateTime(item["WorkNewsAddTime"].ToString());
-                w.WorkNewsModifyTime = Convert.ToDateTime(item["WorkNewsModifyTime"].ToString());
+                w.WorkNewsAddTime = item["WorkNewsAddTime"] == DBNull.Value ? (DateTime?)null : Convert.ToDateTime(item["WorkNewsAddTime"].ToString());
+                w.WorkNewsModifyTime = item["WorkNewsModifyTime"] == DBNull.Value ? (DateTime?)null : Convert.ToDateTime(item["WorkNewsModifyTime"].ToString());
                 list.Add(w);
             }
             return list;

@@ -61,8 +61,8 @@ namespace DataAccess.Repository
                 po.PolicyDocumentID = Convert.ToInt32(item["PolicyDocumentID"]);
                 po.PolicyDocumentTitle = item["PolicyDocumentTitle"].ToString();
                 po.PolicyDocumentContent = item["PolicyDocumentContent"].ToString();
-                po.PolicyDocumentAddTime = Convert.ToDateTime(item["PolicyDocumentAddTime"].ToString());
-                po.PolicyDocumentModifyTime = Convert.ToDateTime(item["PolicyDocumentModifyTime"].ToString());
+                po.PolicyDocumentAddTime = item["PolicyDocumentAddTime"] == DBNull.Value ? (DateTime?)null : Convert.ToDateTime(item["PolicyDocumentAddTime"].ToString());
+                po.PolicyDocumentModifyTime = item["PolicyDocumentModifyTime"] == DBNull.Value ? (DateTime?)null : Convert.ToDateTime(item["PolicyDocumentModifyTime"].ToString());
                 list.Add(po);
             }
             return list;

@@ -129,6 +129,7 @@ namespace KPI.Controls
                 if (pageIndexchange != null)
                 {
                     this.PageIndex = goPage;
+                    lPageIndex.Text = PageIndex.ToString();
                     this.pageIndexchange(sender, e);
                 }
             }

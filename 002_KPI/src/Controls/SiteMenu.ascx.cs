@@ -164,7 +164,7 @@ namespace KPI.Controls
             {
                 string url = node.Attributes["url"].Value;
                 string page = GetCurrentRequestPage();
-                if (url.Contains(page))
+                if (page.Length > 0 && url.Contains(page))
                 {
                     isAc = true;
                 }
@@ -174,7 +174,7 @@ namespace KPI.Controls
                     foreach (XmlNode childNode in node.ChildNodes)
                     {
                         string childnodeurl = childNode.Attributes["url"].Value;
-                        if (childnodeurl.Contains(page))
+                        if (page.Length > 0 && childnodeurl.Contains(page))
                         {
                             isAc = true;
                             break;
