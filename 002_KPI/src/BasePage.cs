@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.Web;
 using System.Web.Security;
 using System.Web.UI;
@@ -24,6 +25,15 @@ namespace KPI
                 }
                 return _TheCurrentLoginUser;
             }
+        }
+
+        /// <summary>
+        /// 当前用户是否为邮件的发件人或收件人
+        /// </summary>
+        protected bool IsSenderOrReciever(MailMessage mail)
+        {
+            return mail.MailFrom.Equals(TheCurrentLoginUser.UserName)
+                || (mail.MailRecievers ?? string.Empty).Split(' ').Contains(TheCurrentLoginUser.UserName);
         }
 
         protected override void OnPreInit(EventArgs e)

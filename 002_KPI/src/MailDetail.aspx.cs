@@ -4,7 +4,6 @@ using System.Web;
 using System.Web.UI;
 using System.Web.UI.WebControls;
 using System.IO;
-using System.Linq;
 using Ganss.Xss;
 using DataAccess;
 using DataAccess.Models;
@@ -37,8 +36,7 @@ namespace KPI
                     }
                     theTheMailMeessage = _MailRepository.GetTheMailMessage(TheMailID);
                     // 只有发件人和收件人可以查看.
-                    if (theTheMailMeessage != null && !theTheMailMeessage.MailFrom.Equals(TheCurrentLoginUser.UserName)
-                        && !(theTheMailMeessage.MailRecievers ?? string.Empty).Split(' ').Contains(TheCurrentLoginUser.UserName))
+                    if (theTheMailMeessage != null && !IsSenderOrReciever(theTheMailMeessage))
                     {
                         theTheMailMeessage = null;
                     }

@@ -5,7 +5,6 @@ using System.Web.UI;
 using System.Web.UI.WebControls;
 using System.Web.UI.HtmlControls;
 using System.IO;
-using System.Linq;
 using DataAccess.Repository;
 using CKFinder;
 using DataAccess.Models;
@@ -38,8 +37,7 @@ namespace KPI
                         }
                         _TheMailMessage = _MailRepository.GetTheMailMessage(TheMailID);
                         // 只能回复自己发出或收到的邮件.
-                        if (_TheMailMessage != null && !_TheMailMessage.MailFrom.Equals(TheCurrentLoginUser.UserName)
-                            && !(_TheMailMessage.MailRecievers ?? string.Empty).Split(' ').Contains(TheCurrentLoginUser.UserName))
+                        if (_TheMailMessage != null && !IsSenderOrReciever(_TheMailMessage))
                         {
                             _TheMailMessage = new MailMessage();
                         }
