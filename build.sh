@@ -14,7 +14,7 @@ if [ ${#need[@]} -gt 0 ]; then
   DEBIAN_FRONTEND=noninteractive apt-get install -y -q "${need[@]}"
 fi
 
-SCRIPTS=002_KPI/src/Scripts
+SCRIPTS=KPI/src/Scripts
 if [ ! -f "$SCRIPTS/jquery-1.10.1.min.js" ] || [ ! -f "$SCRIPTS/jquery-migrate-1.2.1.min.js" ]; then
   npm install --no-save --prefix "$ROOT/.run/npm" jquery@1.12.4 jquery-migrate@1.2.1
   cp .run/npm/node_modules/jquery/dist/jquery.min.js "$SCRIPTS/jquery-1.10.1.min.js"

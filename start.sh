@@ -1,13 +1,13 @@
 #!/usr/bin/env bash
 # Starts the site: MariaDB (when not running), the database from the schema, the portal stand-in and the seed
 # (when missing), fastcgi-mono-server4 and nginx. Stop it with stop.sh.
-# Settings: KPI_PORT (8080), KPI_FCGI_PORT (9000), KPI_SITE (002_KPI/src), KPI_DB (kpi), KPI_RUN (.run),
+# Settings: KPI_PORT (8080), KPI_FCGI_PORT (9000), KPI_SITE (KPI/src), KPI_DB (kpi), KPI_RUN (.run),
 # KPI_FRESH=1 drops and reloads the database first.
 set -euo pipefail
 ROOT=$(cd "$(dirname "$0")" && pwd)
 PORT=${KPI_PORT:-8080}
 FCGI_PORT=${KPI_FCGI_PORT:-9000}
-SITE=${KPI_SITE:-$ROOT/002_KPI/src}
+SITE=${KPI_SITE:-$ROOT/KPI/src}
 DB=${KPI_DB:-kpi}
 RUN=${KPI_RUN:-$ROOT/.run}
 mkdir -p "$RUN/tmp"
@@ -23,7 +23,7 @@ if ! mariadb -uroot -e "USE \`$DB\`" 2>/dev/null; then
   mariadb -uroot -e "CREATE DATABASE \`$DB\` CHARACTER SET utf8mb4 COLLATE utf8mb4_unicode_ci;
     CREATE USER IF NOT EXISTS 'kpi'@'localhost' IDENTIFIED BY 'kpi'; GRANT ALL ON \`$DB\`.* TO 'kpi'@'localhost';
     CREATE USER IF NOT EXISTS 'kpi'@'127.0.0.1' IDENTIFIED BY 'kpi'; GRANT ALL ON \`$DB\`.* TO 'kpi'@'127.0.0.1';"
-  cat "$ROOT/001_DataAccess/db/schema.sql" "$ROOT/stubs/portal/portal.sql" "$ROOT/001_DataAccess/db/seed.sql" \
+  cat "$ROOT/DataAccess/db/schema.sql" "$ROOT/stubs/portal/portal.sql" "$ROOT/DataAccess/db/seed.sql" \
     | mariadb -uroot --default-character-set=utf8mb4 "$DB"
 fi
 

@@ -34,7 +34,7 @@ namespace KPI.Tests
             _Run = Path.Combine(work, "run");
             Site = Path.Combine(work, "site");
             Bash("stop.sh", "");
-            Bash("rm", "-rf '" + work + "' && mkdir -p '" + work + "' && cp -r '" + Path.Combine(Root, "002_KPI/src") + "' '" + Site + "' && rm -rf '"
+            Bash("rm", "-rf '" + work + "' && mkdir -p '" + work + "' && cp -r '" + Path.Combine(Root, "KPI/src") + "' '" + Site + "' && rm -rf '"
                 + Path.Combine(Site, "obj") + "' && sed -i 's/Database=kpi;/Database=kpi_test;/' '" + Path.Combine(Site, "Web.config") + "'");
             Bash("start.sh", "");
         }
