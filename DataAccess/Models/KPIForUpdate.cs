@@ -4,7 +4,7 @@ using System.ComponentModel.DataAnnotations;
 namespace DataAccess.Models {
   public sealed class KPIForUpdate {
     /// <summary>
-    /// As above, each KPIID value holds at most one pending edit.
+    /// Each KPIID value holds at most one pending edit.
     /// </summary>
     [Key]
     public int KPIID { get; set; }

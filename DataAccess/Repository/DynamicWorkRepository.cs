@@ -78,10 +78,10 @@ namespace DataAccess.Repository
                                      rowCounts,
                                      new SqlParameter("@keys",keys)
                                    };
-            DataTable dr = SqlHelper.GetDataSet(CommandType.StoredProcedure, @"proc_selectWorkNewsPageing", param);
+            DataTable table = SqlHelper.GetDataSet(CommandType.StoredProcedure, @"proc_selectWorkNewsPageing", param);
             PageCount = Convert.ToInt32(PageCounts.Value);
             rowCount = Convert.ToInt32(rowCounts.Value);
-            foreach (DataRow item in dr.Rows)
+            foreach (DataRow item in table.Rows)
             {
                 WorkNews w = new WorkNews();
                 w.WorkNewsID = Convert.ToInt32(item["WorkNewsID"]);

@@ -52,10 +52,10 @@ namespace DataAccess.Repository
                                      rowCounts,
                                      new SqlParameter("@keys",keys)
                                    };
-            DataTable dr = SqlHelper.GetDataSet(CommandType.StoredProcedure, @"proc_selectPolicyDocumentsPageing", param);
+            DataTable table = SqlHelper.GetDataSet(CommandType.StoredProcedure, @"proc_selectPolicyDocumentsPageing", param);
             PageCount = Convert.ToInt32(PageCounts.Value);
             rowCount = Convert.ToInt32(rowCounts.Value);
-            foreach (DataRow item in dr.Rows)
+            foreach (DataRow item in table.Rows)
             {
                 PolicyDocuments po = new PolicyDocuments();
                 po.PolicyDocumentID = Convert.ToInt32(item["PolicyDocumentID"]);

@@ -169,15 +169,15 @@ namespace DataAccess.Repository
             {
                 try
                 {
-                    User dbLeaveData = _KPIDBContext.User.Find(theUser.UserID);
-                    if (dbLeaveData != null)
+                    User dbUser = _KPIDBContext.User.Find(theUser.UserID);
+                    if (dbUser != null)
                     {
                         if (!passwordReset)
                         {
                             // Without a reset the stored password is copied back onto the incoming
                             // object, so SetValues below never overwrites it with whatever the
                             // caller sent.
-                            theUser.Password = dbLeaveData.Password;
+                            theUser.Password = dbUser.Password;
                         }
                         else
                         {
@@ -189,7 +189,7 @@ namespace DataAccess.Repository
                             // SetValues copies every matching property from theUser onto the
                             // tracked row, so any field left unset on theUser is written too, not
                             // just the changed ones.
-                            _KPIDBContext.Entry(dbLeaveData).CurrentValues.SetValues(theUser);
+                            _KPIDBContext.Entry(dbUser).CurrentValues.SetValues(theUser);
                             _KPIDBContext.SaveChanges();
                             res = true;
                      

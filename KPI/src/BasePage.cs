@@ -68,13 +68,13 @@ namespace KPI
         {
             if (!string.IsNullOrWhiteSpace(msg) && theKPI != null)
             {
-                using (GALROLIXLatestInfoRepository iwli = new GALROLIXLatestInfoRepository())
+                using (GALROLIXLatestInfoRepository repository = new GALROLIXLatestInfoRepository())
                 {
                     string TheUrl = GetKPIIndexUrl(theKPI.GroupID, theKPI.CreateUserName);
                     //信息Id,消息摘要,内容或连接地址,用户名,单位
                     try
                     {
-                        iwli.AddLatestInfo(System.Guid.NewGuid().ToString(), msg, TheUrl, theKPI.CreateUserName,
+                        repository.AddLatestInfo(System.Guid.NewGuid().ToString(), msg, TheUrl, theKPI.CreateUserName,
                                     "KPI管理平台");
                     }
                     catch

@@ -19,23 +19,23 @@ namespace KPI
             }
         }
 
-        private IDynamicWorkRepository ipd = new DynamicWorkRepository();
+        private IDynamicWorkRepository idwr = new DynamicWorkRepository();
 
         protected void Page_Load(object sender, EventArgs e)
         {
             if (!IsPostBack)
             {
-                DataAccess.Models.LoginUserInfo luif = KPISiteContext.Current.CurrentUser;
-                if (luif != null && luif.RoleName=="administrators")
+                DataAccess.Models.LoginUserInfo user = KPISiteContext.Current.CurrentUser;
+                if (user != null && user.RoleName=="administrators")
                 {
                     btnEdit.Visible = true; 
                 }
-                DataAccess.Models.WorkNews dtlwn = ipd.GetDetailWorkNews(wnid);
-                if (dtlwn != null)
+                DataAccess.Models.WorkNews workNews = idwr.GetDetailWorkNews(wnid);
+                if (workNews != null)
                 {
-                    lbTitle.Text = dtlwn.WorkNewsTitle;
-                    LbAddtime.Text = dtlwn.WorkNewsAddTime.Value.ToString("yyyy-MM-dd HH:mm");
-                    PanelDetail.InnerHtml = dtlwn.WorkNewsContent;
+                    lbTitle.Text = workNews.WorkNewsTitle;
+                    LbAddtime.Text = workNews.WorkNewsAddTime.Value.ToString("yyyy-MM-dd HH:mm");
+                    PanelDetail.InnerHtml = workNews.WorkNewsContent;
                 }
             }
 

@@ -13,7 +13,7 @@ namespace KPI
 {
     public partial class DynamicWorksList : BasePage
     {
-        IDynamicWorkRepository ipd= new DynamicWorkRepository();
+        IDynamicWorkRepository idwr= new DynamicWorkRepository();
         protected void Page_Load(object sender, EventArgs e)
         {
             if (!Page.IsPostBack)
@@ -23,13 +23,13 @@ namespace KPI
                 {
                     btnDeleteSelected.Visible = true;
                 }
-                BindDatePolicyDocuments(null, 1, 0, 0);
+                BindWorkNews(null, 1, 0, 0);
             }
         }
 
-        private void BindDatePolicyDocuments(string keys, int pageindex, int PageCount, int rowCount)
+        private void BindWorkNews(string keys, int pageindex, int PageCount, int rowCount)
         {
-            RPPolicyDocumentsList.DataSource = ipd.GetWorkNewsListPageing(keys, 20, pageindex, out PageCount, out rowCount);
+            RPPolicyDocumentsList.DataSource = idwr.GetWorkNewsListPageing(keys, 20, pageindex, out PageCount, out rowCount);
             RPPolicyDocumentsList.DataBind();
             PageingPar(pageindex, PageCount, rowCount);
         }
@@ -51,26 +51,25 @@ namespace KPI
 
         protected void PageControlPD_Indexchange(object sender, EventArgs e)
         {
-            BindDatePolicyDocuments(string.IsNullOrWhiteSpace(txttitle.Text.Trim()) ? null : txttitle.Text.Trim(), PageControlPD.PageIndex, 0, 0);
+            BindWorkNews(string.IsNullOrWhiteSpace(txttitle.Text.Trim()) ? null : txttitle.Text.Trim(), PageControlPD.PageIndex, 0, 0);
         }
 
         protected void btnSearch_Click(object sender, EventArgs e)
         {
-            BindDatePolicyDocuments(string.IsNullOrWhiteSpace(txttitle.Text.Trim()) ? null : txttitle.Text.Trim(), 1, 0, 0);
+            BindWorkNews(string.IsNullOrWhiteSpace(txttitle.Text.Trim()) ? null : txttitle.Text.Trim(), 1, 0, 0);
         }
 
         protected void btnDeleteSelected_Click(object sender, EventArgs e)
         {
             List<int> totalToBeDeleted = new List<int>();
-            int rowcount = RPPolicyDocumentsList.Items.Count;
-            if (rowcount > 0)
+            if (RPPolicyDocumentsList.Items.Count > 0)
             {
                 for (int i = 0; i < RPPolicyDocumentsList.Items.Count; i++)
                 {
-                    CheckBox cbktb = (CheckBox)RPPolicyDocumentsList.Items[i].FindControl("chbSelect");
-                    if (cbktb.Checked)
+                    CheckBox chbSelect = (CheckBox)RPPolicyDocumentsList.Items[i].FindControl("chbSelect");
+                    if (chbSelect.Checked)
                     {
-                        int itemID = Convert.ToInt32(cbktb.Attributes["rel"]);
+                        int itemID = Convert.ToInt32(chbSelect.Attributes["rel"]);
                         totalToBeDeleted.Add(itemID);
                     }
                 }
@@ -78,9 +77,9 @@ namespace KPI
 
             if (totalToBeDeleted.Count > 0)
             {
-                if (ipd.DeleteWorkNews(totalToBeDeleted))
+                if (idwr.DeleteWorkNews(totalToBeDeleted))
                 {
-                    BindDatePolicyDocuments(null, 1, 0, 0);
+                    BindWorkNews(null, 1, 0, 0);
                     ShowMessage("删除成功.");
                 }
                 else

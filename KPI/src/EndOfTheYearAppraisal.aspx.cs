@@ -71,12 +71,12 @@ namespace KPI
             if (!Page.IsPostBack)
             {
                 this.BindData();
-                //HTML编辑器 ckcikEditor使用配置
-                CKFinder.FileBrowser _FileBrowser = new CKFinder.FileBrowser();
-                _FileBrowser.BasePath = "/ckfinder/";//路径
-                _FileBrowser.DisableThumbnailSelection = true;//不能选择缩略图
+                //HTML编辑器 CKEditor使用配置
+                CKFinder.FileBrowser fileBrowser = new CKFinder.FileBrowser();
+                fileBrowser.BasePath = "/ckfinder/";//路径
+                fileBrowser.DisableThumbnailSelection = true;//不能选择缩略图
                 //设置编辑器
-                _FileBrowser.SetupCKEditor(this.CKEditorEndOfTheYearAssessment);
+                fileBrowser.SetupCKEditor(this.CKEditorEndOfTheYearAssessment);
 
             }
         }
@@ -111,8 +111,7 @@ namespace KPI
                 TheKPI.CurrentState = "end";
 
                 //更新KPI对象  年底考核过程变化
-                bool success = _KPIRepository.UpdateKPI(TheKPI, false);
-                if (success)
+                if (_KPIRepository.UpdateKPI(TheKPI, false))
                 {
                     //把年终考核结果 发给一次考核目标主体
                     AddLatestInfo("KPI管理平台消息：您有一条KPI指标已年底考核,结果为" + rblKPIProgressState.SelectedItem.Text + "。", TheKPI);
@@ -151,7 +150,7 @@ namespace KPI
                     TheKPI.KPIContent.Length > 11 ? TheKPI.KPIContent.Substring(0, 10) : TheKPI.KPIContent;
                 lKPIContent_Full.Text = TheKPI.KPIContent;
                 //展示 考核内容  或 KPI
-                btnExpand_KPIContent.OnClientClick = "return btnExpand_click(this, '#" + cell_kpicontent_progress.ClientID.ToString() + "');";
+                btnExpand_KPIContent.OnClientClick = "return btnExpand_click(this, '#" + cell_kpicontent_progress.ClientID + "');";
 
                 if (!string.IsNullOrWhiteSpace(TheKPI.TheKPIProgress.Quarter1Progress))
                 {
@@ -159,7 +158,7 @@ namespace KPI
                         TheKPI.TheKPIProgress.Quarter1Progress.Length > 10 ? TheKPI.TheKPIProgress.Quarter1Progress.Substring(0, 9)
                         : TheKPI.TheKPIProgress.Quarter1Progress;
                     lQuarter1Progress_Full.Text = TheKPI.TheKPIProgress.Quarter1Progress;
-                    btnExpand_Quarter1.OnClientClick = "return btnExpand_click(this, '#" + cell_quarter1progress.ClientID.ToString() + "');";
+                    btnExpand_Quarter1.OnClientClick = "return btnExpand_click(this, '#" + cell_quarter1progress.ClientID + "');";
                 }
                 else
                 {
@@ -173,7 +172,7 @@ namespace KPI
                         TheKPI.TheKPIProgress.Quarter2Progress.Length > 10 ? TheKPI.TheKPIProgress.Quarter2Progress.Substring(0, 9)
                         : TheKPI.TheKPIProgress.Quarter2Progress;
                     lQuarter2Progress_Full.Text = TheKPI.TheKPIProgress.Quarter2Progress;
-                    btnExpand_Quarter2.OnClientClick = "return btnExpand_click(this, '#" + cell_quarter2progress.ClientID.ToString() + "');";
+                    btnExpand_Quarter2.OnClientClick = "return btnExpand_click(this, '#" + cell_quarter2progress.ClientID + "');";
                 }
                 else
                 {
@@ -187,7 +186,7 @@ namespace KPI
                         TheKPI.TheKPIProgress.Quarter3Progress.Length > 10 ? TheKPI.TheKPIProgress.Quarter3Progress.Substring(0, 9)
                         : TheKPI.TheKPIProgress.Quarter3Progress;
                     lQuarter3Progress_Full.Text = TheKPI.TheKPIProgress.Quarter3Progress;
-                    btnExpand_Quarter3.OnClientClick = "return btnExpand_click(this, '#" + cell_quarter3progress.ClientID.ToString() + "');";
+                    btnExpand_Quarter3.OnClientClick = "return btnExpand_click(this, '#" + cell_quarter3progress.ClientID + "');";
                 }
                 else
                 {
@@ -201,7 +200,7 @@ namespace KPI
                         TheKPI.TheKPIProgress.Quarter4Progress.Length > 10 ? TheKPI.TheKPIProgress.Quarter4Progress.Substring(0, 9)
                         : TheKPI.TheKPIProgress.Quarter4Progress;
                     lQuarter4Progress_Full.Text = TheKPI.TheKPIProgress.Quarter4Progress;
-                    btnExpand_Quarter4.OnClientClick = "return btnExpand_click(this, '#" + cell_quarter4progress.ClientID.ToString() + "');";
+                    btnExpand_Quarter4.OnClientClick = "return btnExpand_click(this, '#" + cell_quarter4progress.ClientID + "');";
                 }
                 else
                 {

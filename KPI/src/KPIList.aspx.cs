@@ -58,11 +58,11 @@ namespace KPI {
             }
         }
         protected void rptGroupKPIs_ItemDataBound(object sender, RepeaterItemEventArgs e) {
-            Group temp = e.Item.DataItem as Group;
-            if (temp != null) {
-                Controls.TheGroupKPIs tgk = e.Item.FindControl("theGroupKPIs1") as KPI.Controls.TheGroupKPIs;
-                tgk.TheYear = DateTime.Now.Year;
-                tgk.TheGroup = temp;
+            Group theGroup = e.Item.DataItem as Group;
+            if (theGroup != null) {
+                Controls.TheGroupKPIs theGroupKPIs = e.Item.FindControl("theGroupKPIs1") as KPI.Controls.TheGroupKPIs;
+                theGroupKPIs.TheYear = DateTime.Now.Year;
+                theGroupKPIs.TheGroup = theGroup;
             }
         }
         protected void Page_Unload(object sender, EventArgs e) {
@@ -79,9 +79,9 @@ namespace KPI {
             List<Group> listAllGroups = null;
             if (this.TheGroupID > 0) {
                 listAllGroups = new List<Group>();
-                Group temp = _GroupRepository.GetTheGroup(this.TheGroupID);
-                if (temp != null) {
-                    listAllGroups.Add(temp);
+                Group theGroup = _GroupRepository.GetTheGroup(this.TheGroupID);
+                if (theGroup != null) {
+                    listAllGroups.Add(theGroup);
                 }
             }
             else {

@@ -65,10 +65,10 @@ namespace KPI {
 
         }
         protected void rptGroupKPIProgressData_ItemDataBound(object sender, RepeaterItemEventArgs e) {
-            Group temp = e.Item.DataItem as Group;
-            if (temp != null) {
-                Controls.TheGroupKPIProgressData tgkp = e.Item.FindControl("theGroupKPIProgressData1") as KPI.Controls.TheGroupKPIProgressData;
-                tgkp.TheGroup = temp;
+            Group theGroup = e.Item.DataItem as Group;
+            if (theGroup != null) {
+                Controls.TheGroupKPIProgressData theGroupKPIProgressData = e.Item.FindControl("theGroupKPIProgressData1") as KPI.Controls.TheGroupKPIProgressData;
+                theGroupKPIProgressData.TheGroup = theGroup;
             }
         }
         protected void Page_PreRender(object sender, EventArgs e) {
@@ -139,10 +139,10 @@ namespace KPI {
             }
             else {
                 int groupid = int.Parse(this.ddlGroups.SelectedValue);
-                Group temp = _GroupRepository.GetTheGroup(groupid);
-                if (temp != null) {
-                    temp.ListKPIs = temp.ListKPIs.Where(k => k.TheYear == DateTime.Now.Year).ToList(); // 只取本年度的KPI
-                    returnList.Add(temp);
+                Group theGroup = _GroupRepository.GetTheGroup(groupid);
+                if (theGroup != null) {
+                    theGroup.ListKPIs = theGroup.ListKPIs.Where(k => k.TheYear == DateTime.Now.Year).ToList(); // 只取本年度的KPI
+                    returnList.Add(theGroup);
                 }
             }
             return returnList;
@@ -151,19 +151,19 @@ namespace KPI {
             if (g != null && sheet != null) {
                 //添加表头和表头样式  
                 IRow headerRow = sheet.CreateRow(0);
-                IFont font = (IFont)sheet.Workbook.CreateFont();
+                IFont font = sheet.Workbook.CreateFont();
                 font.Boldweight = (short)FontBoldWeight.Bold;
                 font.FontHeightInPoints = 18;
-                ICellStyle headStyle = (ICellStyle)sheet.Workbook.CreateCellStyle();
+                ICellStyle headStyle = sheet.Workbook.CreateCellStyle();
                 headStyle.SetFont(font);
                 headStyle.Alignment = HorizontalAlignment.Center;
                 // 完成情况数据样式 - 左对齐.
-                ICellStyle leftStyle = (ICellStyle)sheet.Workbook.CreateCellStyle();
+                ICellStyle leftStyle = sheet.Workbook.CreateCellStyle();
                 leftStyle.VerticalAlignment = VerticalAlignment.Top;
                 leftStyle.WrapText = true;
                 leftStyle.Alignment = HorizontalAlignment.Left;
                 // 序号数据样式 - 居中.
-                ICellStyle centerStyle = (ICellStyle)sheet.Workbook.CreateCellStyle();
+                ICellStyle centerStyle = sheet.Workbook.CreateCellStyle();
                 centerStyle.Alignment = HorizontalAlignment.Center;
 
                 ICell cell0 = headerRow.CreateCell(0);

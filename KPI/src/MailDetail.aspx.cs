@@ -27,22 +27,22 @@ namespace KPI
         {
             get
             {
-                MailMessage theTheMailMeessage = null;
+                MailMessage theMailMessage = null;
                 if (TheMailID > 0)
                 {
                     if (_MailRepository == null)
                     {
                         _MailRepository = new MailRepository();
                     }
-                    theTheMailMeessage = _MailRepository.GetTheMailMessage(TheMailID);
+                    theMailMessage = _MailRepository.GetTheMailMessage(TheMailID);
                     // 只有发件人和收件人可以查看.
-                    if (theTheMailMeessage != null && !IsSenderOrReciever(theTheMailMeessage))
+                    if (theMailMessage != null && !IsSenderOrReciever(theMailMessage))
                     {
-                        theTheMailMeessage = null;
+                        theMailMessage = null;
                     }
                 }
 
-                return theTheMailMeessage;
+                return theMailMessage;
             }
         }
 

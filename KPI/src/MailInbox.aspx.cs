@@ -231,7 +231,7 @@ namespace KPI
                 if (msg != null)
                 {
                     Label lSubject = e.Item.FindControl("lMailSubject") as Label;
-                    Literal lkr = e.Item.FindControl("lMailSender") as Literal;
+                    Literal lSender = e.Item.FindControl("lMailSender") as Literal;
                     Literal lSentTime = e.Item.FindControl("lMailSentTime") as Literal;
                     Literal lContent = e.Item.FindControl("lMailContent") as Literal;
                     Label lReadInfo = e.Item.FindControl("lMailIsRead") as Label;
@@ -240,7 +240,7 @@ namespace KPI
                     // Subjects of 26 characters or more are cut to 25 plus "...". MailSubject must
                     // not be null.
                     lSubject.Text = HttpUtility.HtmlEncode(msg.MailSubject.Length > 26 ? msg.MailSubject.Substring(0, 25) + "..." : msg.MailSubject);
-                    lkr.Text = HttpUtility.HtmlEncode(msg.MailFrom != null ? msg.MailFrom : string.Empty);
+                    lSender.Text = HttpUtility.HtmlEncode(msg.MailFrom != null ? msg.MailFrom : string.Empty);
                     // Tags are stripped and entities decoded before the length cut, so the cut
                     // counts visible characters, and the text is encoded again for output.
                     string temp = HttpUtility.HtmlDecode(CommonHelper.HtmlStripTags(msg.MailContent));

@@ -170,7 +170,7 @@ namespace KPI
                 if (msg != null)
                 {
                     Label lSubject = e.Item.FindControl("lMailSubject") as Label;
-                    Literal lkr = e.Item.FindControl("lMailSender") as Literal;
+                    Literal lSender = e.Item.FindControl("lMailSender") as Literal;
                     Literal lSentTime = e.Item.FindControl("lMailSentTime") as Literal;
                     Literal lContent = e.Item.FindControl("lMailContent") as Literal;
                     Label lReadInfo = e.Item.FindControl("lMailIsRead") as Label;
@@ -179,7 +179,7 @@ namespace KPI
                     // MailSubject must not be null; at 26 or more characters it is cut to 25 plus
                     // "...".
                     lSubject.Text = HttpUtility.HtmlEncode(msg.MailSubject.Length > 26 ? msg.MailSubject.Substring(0, 25) + "..." : msg.MailSubject);
-                    lkr.Text = HttpUtility.HtmlEncode(msg.MailFrom != null ? msg.MailFrom : string.Empty);
+                    lSender.Text = HttpUtility.HtmlEncode(msg.MailFrom != null ? msg.MailFrom : string.Empty);
                     // Stripped and decoded before the 30-character cut so the cut counts visible
                     // text, then encoded again.
                     string temp = HttpUtility.HtmlDecode(CommonHelper.HtmlStripTags(msg.MailContent));

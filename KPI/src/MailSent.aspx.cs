@@ -163,7 +163,7 @@ namespace KPI
                 if (msg != null)
                 {
                     Label lSubject = e.Item.FindControl("lMailSubject") as Label;
-                    Literal lkr = e.Item.FindControl("lMailReciver") as Literal;
+                    Literal lReciever = e.Item.FindControl("lMailReciver") as Literal;
                     Literal lCreateTime = e.Item.FindControl("lMailCreateTime") as Literal;
                     Literal lContent = e.Item.FindControl("lMailContent") as Literal;
                     HyperLink hlMail = e.Item.FindControl("hlMailDetail") as HyperLink;
@@ -171,7 +171,7 @@ namespace KPI
                     // MailSubject must not be null; at 26 or more characters it is cut to 25 plus
                     // "...".
                     lSubject.Text = HttpUtility.HtmlEncode(msg.MailSubject.Length > 26 ? msg.MailSubject.Substring(0, 25) + "..." : msg.MailSubject);
-                    lkr.Text = HttpUtility.HtmlEncode(msg.MailRecievers != null ? msg.MailRecievers : string.Empty);
+                    lReciever.Text = HttpUtility.HtmlEncode(msg.MailRecievers != null ? msg.MailRecievers : string.Empty);
 
                     // The 30-character preview is counted on the stripped, decoded text, which is
                     // then encoded for output.

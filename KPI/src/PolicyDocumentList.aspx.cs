@@ -49,8 +49,8 @@ namespace KPI
             PageControlPD.PageCount =PageCount;
             PageControlPD.rowcount = rowCount;
 
-           Literal ltotPage = PageControlPD.FindControl("lTotalRecords") as Literal;
-            ltotPage.Text = "总记录: " + rowCount;
+           Literal lTotalRecords = PageControlPD.FindControl("lTotalRecords") as Literal;
+            lTotalRecords.Text = "总记录: " + rowCount;
 
 
             Literal lPageIndex = PageControlPD.FindControl("lPageIndex") as Literal;
@@ -76,8 +76,7 @@ namespace KPI
         protected void btnDeleteSelected_Click(object sender, EventArgs e)
         {
             List<int> ids = new List<int>();
-            int count = RPPolicyDocumentsList.Items.Count;
-            if (count > 0)
+            if (RPPolicyDocumentsList.Items.Count > 0)
             {
                 for (int i = 0; i < RPPolicyDocumentsList.Items.Count; i++)
                 {

@@ -124,10 +124,10 @@ namespace KPI {
                 this.lSeason.Text = CommonHelper.GetSeason();
                 
                 // 绑定CKEditor编辑器.       
-                CKFinder.FileBrowser _FileBrowser = new CKFinder.FileBrowser();
-                _FileBrowser.BasePath = "/ckfinder/";
-                _FileBrowser.DisableThumbnailSelection = true;
-                _FileBrowser.SetupCKEditor(this.CKEditorProgressContent);
+                CKFinder.FileBrowser fileBrowser = new CKFinder.FileBrowser();
+                fileBrowser.BasePath = "/ckfinder/";
+                fileBrowser.DisableThumbnailSelection = true;
+                fileBrowser.SetupCKEditor(this.CKEditorProgressContent);
                 BindData();
             }
         }

@@ -71,13 +71,13 @@ namespace KPI
         {
             get
             {
-                string f = "mailattfile/" + DateTime.Now.ToString("yyyyMM");
-                string path = Server.MapPath(f);
+                string folder = "mailattfile/" + DateTime.Now.ToString("yyyyMM");
+                string path = Server.MapPath(folder);
                 if (!Directory.Exists(path))
                 {
                     Directory.CreateDirectory(path);
                 }
-                return f;
+                return folder;
             }
         }
         protected void Page_Init(object sender, EventArgs e)
@@ -92,10 +92,10 @@ namespace KPI
         {
             if (!IsPostBack)
             {
-                CKFinder.FileBrowser _FileBrowser = new CKFinder.FileBrowser();
-                _FileBrowser.BasePath = "/ckfinder/";
-                _FileBrowser.DisableThumbnailSelection = true;
-                _FileBrowser.SetupCKEditor(this.CKEditorMailContent);
+                CKFinder.FileBrowser fileBrowser = new CKFinder.FileBrowser();
+                fileBrowser.BasePath = "/ckfinder/";
+                fileBrowser.DisableThumbnailSelection = true;
+                fileBrowser.SetupCKEditor(this.CKEditorMailContent);
 
                 BindMailMessage();
             }
@@ -250,12 +250,12 @@ namespace KPI
                 hfMailRecievers.Value = TheMailMessage.MailFrom;
                 string strUserCName = string.Empty;
                 string userName = TheMailMessage.MailFrom;
-                using (UserRepository _UserRepository = new UserRepository())
+                using (UserRepository userRepository = new UserRepository())
                 {
-                    User2 user2 = _UserRepository.GetUser2(TheMailMessage.MailFrom);
+                    User2 user2 = userRepository.GetUser2(TheMailMessage.MailFrom);
                     if (user2 == null)
                     {
-                        User user = _UserRepository.GetUser(TheMailMessage.MailFrom);
+                        User user = userRepository.GetUser(TheMailMessage.MailFrom);
                         if (user != null)
                         {
                             strUserCName = user.UserName;

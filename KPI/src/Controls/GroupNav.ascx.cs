@@ -143,20 +143,20 @@ namespace KPI.Controls
 
         private List<Group> GetGroupByCategory(int categoryID)
         {
-            List<Group> listget = null;
-            IEnumerable<Group> enumget;
+            List<Group> listGroups = null;
+            IEnumerable<Group> groups;
             // Returns null for categoryID 0 or an empty list, and the repeater then shows no
             // groups.
             if (categoryID > 0 && this.ListGroups != null && this.ListGroups.Count>0)
             {
-                enumget = this.ListGroups.Where(g => g.GroupCategoryID == categoryID);
-                if (enumget != null)
+                groups = this.ListGroups.Where(g => g.GroupCategoryID == categoryID);
+                if (groups != null)
                 {
-                    listget = enumget.ToList();
+                    listGroups = groups.ToList();
                 }
             }
 
-            return listget;
+            return listGroups;
         }
         private void BindGroupCategory()
         {

@@ -52,17 +52,17 @@ namespace KPI.Controls
             {
 
                 HtmlGenericControl div = new HtmlGenericControl("div");
-                HtmlAnchor hAnchor1 = new HtmlAnchor();
+                HtmlAnchor hlTitle = new HtmlAnchor();
                 HtmlGenericControl span = new HtmlGenericControl("span");
 
-                hAnchor1.InnerText = title.Length > 23 ? title.Substring(0, 22) + "..." : title;
-                hAnchor1.HRef = "~/DynamicWorkDetail.aspx?wnid=" + id;
-                hAnchor1.Title = "点击查看明细";
+                hlTitle.InnerText = title.Length > 23 ? title.Substring(0, 22) + "..." : title;
+                hlTitle.HRef = "~/DynamicWorkDetail.aspx?wnid=" + id;
+                hlTitle.Title = "点击查看明细";
 
                 span.InnerText = addTime;
                 span.Attributes.Add("class", "date");
 
-                div.Controls.Add(hAnchor1);
+                div.Controls.Add(hlTitle);
                 div.Controls.Add(span);
                 newscontainer.Controls.Add(div);
 

@@ -159,14 +159,14 @@ namespace KPI.Controls
 
         private bool IsActiveMenu(XmlNode node)
         {
-            bool isAc = false;
+            bool isActive = false;
             if (node != null)
             {
                 string url = node.Attributes["url"].Value;
                 string page = GetCurrentRequestPage();
                 if (page.Length > 0 && url.Contains(page))
                 {
-                    isAc = true;
+                    isActive = true;
                 }
                 // child menu
                 if (node.HasChildNodes)
@@ -176,13 +176,13 @@ namespace KPI.Controls
                         string childnodeurl = childNode.Attributes["url"].Value;
                         if (page.Length > 0 && childnodeurl.Contains(page))
                         {
-                            isAc = true;
+                            isActive = true;
                             break;
                         }
                     }
                 }
             }
-            return isAc;
+            return isActive;
         }
         private string GetCurrentRequestPage()
         {
