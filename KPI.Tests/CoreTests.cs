@@ -45,7 +45,7 @@ namespace KPI.Tests
             }
         }
 
-        // J4: a Chinese password signs in and one of other Chinese characters does not; a change posted after the sign-in is gone goes to Login
+        // A Chinese password signs in and one of other Chinese characters does not; a change posted after the sign-in is gone goes to Login
         [Fact]
         public void PasswordChangeChecksTheOldPasswordAndTheNewOneSignsIn()
         {

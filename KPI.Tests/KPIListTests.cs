@@ -34,7 +34,7 @@ namespace KPI.Tests
             Assert.Equal("{\"d\":true}", client.Html);
         }
 
-        [Fact] // J5
+        [Fact]
         public void HomeShowsHomePageGroupsWithThisYearsKPIsOrOneGroup()
         {
             NewKPI(4, "列表首页甲", "review_approved");
@@ -55,7 +55,7 @@ namespace KPI.Tests
             }
         }
 
-        [Fact] // J6: visitors are refused, also when one posts an administrator's list back; a postback after the sign-in is gone goes to Login
+        [Fact] // Visitors are refused, also when one posts an administrator's list back; a postback after the sign-in is gone goes to Login
         public void UnitAdminLandsOnHisOwnGroupAndVisitorsAreRefused()
         {
             NewKPI(4, "列表本单位甲", "review_pending");
@@ -81,7 +81,7 @@ namespace KPI.Tests
             }
         }
 
-        [Fact] // J6: actions by role, state and group
+        [Fact] // Actions by role, state and group
         public void ListActionsFollowRoleStateAndGroup()
         {
             int pending = NewKPI(4, "列表动作甲", "review_pending"), approved = NewKPI(4, "列表动作乙", "review_approved");
@@ -119,7 +119,7 @@ namespace KPI.Tests
             }
         }
 
-        [Fact] // J7; a visitor posting an administrator's page back is refused
+        [Fact] // A visitor posting an administrator's page back is refused
         public void HistoricalDataShowsTheChosenYear()
         {
             NewKPI(4, "列表今年甲", "review_approved");
@@ -143,7 +143,7 @@ namespace KPI.Tests
             }
         }
 
-        [Fact] // J10, J26
+        [Fact]
         public void AdministratorApprovesThroughTheServiceAndTheCreatorIsNotified()
         {
             int id = NewKPI(4, "列表审核甲", "review_pending");
@@ -157,7 +157,7 @@ namespace KPI.Tests
             Assert.Equal(before + 1, _Site.Count(notices));
         }
 
-        [Fact] // J10: refusal, modification and progress requests mail the administrators, their reviews, delete
+        [Fact] // Refusal, modification and progress requests mail the administrators, their reviews, delete
         public void ServiceRequestsReviewsAndDeletes()
         {
             int refused = NewKPI(4, "列表服务甲", "review_pending"), kpi = NewKPI(4, "列表服务乙", "review_approved");
@@ -188,7 +188,7 @@ namespace KPI.Tests
                 _Site.Sql("SELECT (SELECT CurrentState FROM KPI WHERE KPIID=@refused), (SELECT CurrentState FROM KPI WHERE KPIID=@kpi), (SELECT CurrentState FROM KPI WHERE KPIID=@progress)", new { refused, kpi, progress }));
         }
 
-        [Fact] // J16: the latest quarter's progress is shown and exported
+        [Fact] // The latest quarter's progress is shown and exported
         public void AdministratorSeesProgressDataAndExportsASheetPerGroup()
         {
             int id = NewKPI(4, "列表进度数据甲", "progress_of_reporting");

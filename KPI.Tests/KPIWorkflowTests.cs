@@ -56,7 +56,7 @@ namespace KPI.Tests
             return new Dictionary<string, string> { { P + "CKEditorProgressContent", text } };
         }
 
-        [Fact] // J8
+        [Fact]
         public void UnitAdminCreatesAKPIAndTheAdministratorsAreMailed()
         {
             string toAdmins = "MailReciever r JOIN MailMessage m ON m.MailID=r.MailID WHERE m.MailFrom='unit6' AND m.MailSubject LIKE '%新加了一条KPI%' AND r.Reciever LIKE 'admin%'";
@@ -72,7 +72,7 @@ namespace KPI.Tests
             Assert.Equal(mails + 2, _Site.Count(toAdmins));
         }
 
-        [Fact] // J8: save and continue; empty, too long or misdated input and non-unit users refused
+        [Fact] // Save and continue; empty, too long or misdated input and non-unit users refused
         public void CreateKPISavesAndContinuesAndRefusesBadInput()
         {
             using (KpiClient unit = SignInTests.Portal(_Site, "unit6"))
@@ -100,7 +100,7 @@ namespace KPI.Tests
             }
         }
 
-        [Fact] // J9
+        [Fact]
         public void UnitAdminEditsARefusedKPIAndItGoesBackToReview()
         {
             int id = NewKPI("工作流编辑原甲", "review_not_approved");
@@ -115,7 +115,7 @@ namespace KPI.Tests
                 Sql("SELECT KPIContent, CurrentState, PreState, RPTel FROM KPI WHERE KPIID=@id", new { id }));
         }
 
-        [Fact] // J9: pending edit after a granted request, empty field refused, delete, delete completely, other group refused
+        [Fact] // Pending edit after a granted request, empty field refused, delete, delete completely, other group refused
         public void KPIEditKeepsAPendingEditDeletesAndRefusesOtherGroups()
         {
             int granted = NewKPI("工作流编辑原乙", "kpi_of_modification_request_review_approved");
@@ -153,7 +153,7 @@ namespace KPI.Tests
             return id;
         }
 
-        [Fact] // J11
+        [Fact]
         public void AdministratorAgreesToAModifiedKPI()
         {
             int id = ModifiedKPI("工作流对比甲");
@@ -172,7 +172,7 @@ namespace KPI.Tests
             Assert.Equal(notices + 1, _Site.Count("LatestInfo WHERE UserName='unit6' AND Title LIKE '%KPI指标修改的已审核通过%'"));
         }
 
-        [Fact] // J11: not agreed drops the pending edit; no review buttons for a unit admin
+        [Fact] // Not agreed drops the pending edit; no review buttons for a unit admin
         public void AdministratorRefusesAModifiedKPIAndUnitAdminsCannotReview()
         {
             int id = ModifiedKPI("工作流对比乙");
@@ -190,7 +190,7 @@ namespace KPI.Tests
             Assert.Equal(0, _Site.Count("KPIForUpdate WHERE KPIID=@id", new { id }));
         }
 
-        [Fact] // J12
+        [Fact]
         public void UnitAdminReportsThisQuartersProgress()
         {
             int id = NewKPI("工作流上报甲", "review_approved");
@@ -205,7 +205,7 @@ namespace KPI.Tests
             Assert.Equal((Q == 4 ? "progress_report_end" : "progress_of_reporting") + "\treview_approved", Sql("SELECT CurrentState, PreState FROM KPI WHERE KPIID=@id", new { id }));
         }
 
-        [Fact] // J12: empty refused, other quarters kept, read-only once reported, other states and finished KPIs refused
+        [Fact] // Empty refused, other quarters kept, read-only once reported, other states and finished KPIs refused
         public void ProgressReportKeepsOtherQuartersAndRefusesWhatItMustNotTake()
         {
             int id = NewKPI("工作流上报乙", "progress_of_reporting");
@@ -232,7 +232,7 @@ namespace KPI.Tests
             Assert.Equal("工作流本季进度乙\t工作流上季进度乙", Sql("SELECT Quarter" + Q + "Progress, Quarter" + OQ + "Progress FROM KPIProgress WHERE KPIID=@id", new { id }));
         }
 
-        [Fact] // J13
+        [Fact]
         public void UnitAdminEditsReportedProgressForReview()
         {
             int id = NewKPI("工作流改进度甲", "progress_of_modification_request_review_approved");
@@ -250,7 +250,7 @@ namespace KPI.Tests
             Assert.Equal(2, _Site.Count("MailReciever r JOIN MailMessage m ON m.MailID=r.MailID WHERE m.MailFrom='unit6' AND m.MailContent LIKE CONCAT('%ProgressDetail.aspx?kpiid=', @id, '\"%')", new { id }));
         }
 
-        [Fact] // J13: refused without a granted request, for an empty text and to a visitor posting the unit admin's form
+        [Fact] // Refused without a granted request, for an empty text and to a visitor posting the unit admin's form
         public void ProgressEditRefusesOtherStatesAndEmptyText()
         {
             int reporting = NewKPI("工作流改进度乙", "progress_of_reporting"), granted = NewKPI("工作流改进度丙", "progress_of_modification_request_review_approved");
@@ -282,7 +282,7 @@ namespace KPI.Tests
             return id;
         }
 
-        [Fact] // J14
+        [Fact]
         public void AdministratorAgreesToModifiedProgress()
         {
             int id = ModifiedProgress("工作流审进度甲");
@@ -301,7 +301,7 @@ namespace KPI.Tests
             Assert.Equal(notices + 1, _Site.Count("LatestInfo WHERE UserName='unit6' AND Title LIKE '%进度修改的已审核通过%'"));
         }
 
-        [Fact] // J14: not agreed drops the pending progress; unit admins refused
+        [Fact] // Not agreed drops the pending progress; unit admins refused
         public void AdministratorRefusesModifiedProgressAndUnitAdminsCannotReview()
         {
             int id = ModifiedProgress("工作流审进度乙");
@@ -320,7 +320,7 @@ namespace KPI.Tests
             Assert.Equal("progress_of_modification_modified_review_not_approved", Sql("SELECT CurrentState FROM KPI WHERE KPIID=@id", new { id }));
         }
 
-        [Fact] // J15
+        [Fact]
         public void AdministratorAppraisesAFinishedKPI()
         {
             int id = NewKPI("工作流年底考核甲", "progress_report_end", "NOW() - INTERVAL 1 DAY");
@@ -342,7 +342,7 @@ namespace KPI.Tests
             Assert.Equal(notices + 1, _Site.Count("LatestInfo WHERE UserName='unit6' AND Title LIKE '%已年底考核,结果为良好%'"));
         }
 
-        [Fact] // J15: refused before the KPI finishes and to unit admins, also when one posts an administrator's form
+        [Fact] // Refused before the KPI finishes and to unit admins, also when one posts an administrator's form
         public void AppraisalIsRefusedBeforeTheFinishAndToUnitAdmins()
         {
             int running = NewKPI("工作流年底考核乙", "progress_report_end"), finished = NewKPI("工作流年底考核丙", "progress_report_end", "NOW() - INTERVAL 1 DAY");

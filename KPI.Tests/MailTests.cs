@@ -41,12 +41,12 @@ namespace KPI.Tests
             return m.Groups[1].Success ? int.Parse(m.Groups[1].Value) : 0;
         }
 
-        // J17 + J19: a group mail reaches its document receiver (not the sender's own group) with the attachment, saved under its own extension; sender's delete hides only its copy.
+        // A group mail reaches its document receiver (not the sender's own group) with the attachment, saved under its own extension; sender's delete hides only its copy.
         [Fact]
         public void GroupMailWithAttachmentReachesReceiversAndSenderDeletesOnlyOwnCopy()
         {
-            string subject = "J17附件邮件" + Guid.NewGuid().ToString("N").Substring(0, 6);
-            byte[] bytes = Encoding.ASCII.GetBytes("J17 attachment bytes");
+            string subject = "附件邮件" + Guid.NewGuid().ToString("N").Substring(0, 6);
+            byte[] bytes = Encoding.ASCII.GetBytes("attachment bytes");
             using (KpiClient unit5 = SignInTests.Portal(_Site, "unit5"))
             {
                 unit5.Get("WriteMail.aspx");
@@ -63,7 +63,7 @@ namespace KPI.Tests
                     Assert.Equal("未读", ReadState(unit4.Get("MailInbox.aspx"), id));
                     unit4.Get("MailDetail.aspx?id=" + id);
                     Assert.Contains("href=\"" + _Site.BaseUrl + att + "\"", unit4.Html);
-                    Assert.Equal("J17 attachment bytes", unit4.Get(att));
+                    Assert.Equal("attachment bytes", unit4.Get(att));
                 }
 
                 Assert.NotEqual("", RowCheckBox(unit5.Html, id));
@@ -77,7 +77,7 @@ namespace KPI.Tests
             }
         }
 
-        // J17: an empty subject, or an attachment of a type that is not allowed, is refused and no mail is stored.
+        // An empty subject, or an attachment of a type that is not allowed, is refused and no mail is stored.
         [Fact]
         public void MailWithoutSubjectIsRefused()
         {
@@ -95,12 +95,12 @@ namespace KPI.Tests
             }
         }
 
-        // J18 + J21 + J22: listed unread; reading marks it read and drops the menu count, shows the body without a style block; reply prefills with the sender's name as text;
+        // Listed unread; reading marks it read and drops the menu count, shows the body without a style block; reply prefills with the sender's name as text;
         // delete removes only the reader's copy; other users can neither read nor reply to it, and an unknown id goes to the inbox.
         [Fact]
         public void ReadingMarksReadLowersMenuCountRepliesAndDeletesOnlyReadersCopy()
         {
-            string subject = "J21阅读邮件" + Guid.NewGuid().ToString("N").Substring(0, 6);
+            string subject = "阅读邮件" + Guid.NewGuid().ToString("N").Substring(0, 6);
             string id = _Site.Sql("INSERT INTO MailMessage (MailSubject, MailContent, MailFrom, MailSendTime, CreatedTime, MailIsDelete, MailRecievers) VALUES "
                 + "(@subject, '<p>请阅</p><style>p { color: red; }</style>', 'unit5', NOW(), NOW(), 0, 'unit4'); SELECT LAST_INSERT_ID();", new { subject });
             _Site.Sql("INSERT INTO MailReciever (MailID, Reciever, IsRead) VALUES (@id, 'unit4', 0); UPDATE PortalUser SET C_Name = '陈静 <西城区>' WHERE Username = 'unit5'", new { id });
@@ -142,14 +142,14 @@ namespace KPI.Tests
             }
         }
 
-        // J18: pages of 20 on MailInbox (go past the end clamps to the last page, delete selected there) and MailInboxEx (next).
+        // Pages of 20 on MailInbox (go past the end clamps to the last page, delete selected there) and MailInboxEx (next).
         [Fact]
         public void InboxPagesByTwentyAndDeletesSelectedOnALaterPage()
         {
-            _Site.Sql("INSERT INTO MailMessage (MailSubject, MailContent, MailFrom, MailSendTime, CreatedTime, MailIsDelete, MailRecievers) SELECT CONCAT('J18翻页', LPAD(seq, 2, '0')), '<p>翻页</p>', "
+            _Site.Sql("INSERT INTO MailMessage (MailSubject, MailContent, MailFrom, MailSendTime, CreatedTime, MailIsDelete, MailRecievers) SELECT CONCAT('收件翻页', LPAD(seq, 2, '0')), '<p>翻页</p>', "
                 + "'visitor5', '2001-01-01' + INTERVAL seq MINUTE, NOW(), 0, 'unit5' FROM seq_1_to_22; "
-                + "INSERT INTO MailReciever (MailID, Reciever) SELECT MailID, 'unit5' FROM MailMessage WHERE MailSubject LIKE 'J18翻页%' AND MailFrom = 'visitor5';");
-            string oldest = _Site.Sql("SELECT MailID FROM MailMessage WHERE MailSubject = 'J18翻页01' AND MailFrom = 'visitor5'");
+                + "INSERT INTO MailReciever (MailID, Reciever) SELECT MailID, 'unit5' FROM MailMessage WHERE MailSubject LIKE '收件翻页%' AND MailFrom = 'visitor5';");
+            string oldest = _Site.Sql("SELECT MailID FROM MailMessage WHERE MailSubject = '收件翻页01' AND MailFrom = 'visitor5'");
             int total = int.Parse(_Site.Sql("SELECT COUNT(*) FROM MailReciever WHERE Reciever = 'unit5'"));
             int pages = (total + 19) / 20;
             using (KpiClient unit5 = SignInTests.Portal(_Site, "unit5"))
@@ -157,7 +157,7 @@ namespace KPI.Tests
                 unit5.Get("MailInbox.aspx");
                 Assert.Contains("总记录: " + total, unit5.Html);
                 Assert.Contains("第 1 / " + pages + " 页", unit5.Html);
-                Assert.DoesNotContain("J18翻页01", unit5.Html);
+                Assert.DoesNotContain("收件翻页01", unit5.Html);
                 unit5.PostBack(new Dictionary<string, string> { { P + "txtGotoPage", "99" } }, null, P + "lbtnGotoPage");
                 Assert.Contains("第 " + pages + " / " + pages + " 页", unit5.Html);
                 unit5.PostBack(new Dictionary<string, string> { { RowCheckBox(unit5.Html, oldest), "on" } }, P + "btnDelete");
@@ -170,11 +170,11 @@ namespace KPI.Tests
                 Assert.Contains("第 1 / " + pages + " 页", unit5.Html);
                 unit5.PostBack(null, null, P + "lbtnNextPage");
                 Assert.Contains("第 2 / " + pages + " 页", unit5.Html);
-                Assert.Contains("J18翻页02", unit5.Html);
+                Assert.Contains("收件翻页02", unit5.Html);
             }
         }
 
-        // J20: the seed's draft of unit1 is in its drafts and not in its outbox.
+        // The seed's draft of unit1 is in its drafts and not in its outbox.
         [Fact]
         public void SeedDraftIsListedInDraftsOnly()
         {

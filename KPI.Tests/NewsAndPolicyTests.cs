@@ -74,7 +74,7 @@ namespace KPI.Tests
             AddEditSearchHomeDelete(Policy, "公告测试乙");
         }
 
-        [Fact] // J23, J24: rows never modified (no modify time) are listed too
+        [Fact] // Rows never modified (no modify time) are listed too
         public void NextPageOfASearchShowsTheRowsPastTheFirstTwenty()
         {
             using (KpiClient admin = SignInTests.SignIn(_Site, "admin", "admin123"))

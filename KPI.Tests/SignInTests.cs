@@ -59,7 +59,7 @@ namespace KPI.Tests
             }
         }
 
-        [Fact] // J1: auto login outlives the session, until a sign-in without it (here a portal entry) drops it
+        [Fact] // Auto login outlives the session, until a sign-in without it (here a portal entry) drops it
         public void AutoLoginOutlivesTheSessionUntilASignInWithoutIt()
         {
             using (KpiClient client = SignIn(_Site, "super", "super123", true))
