@@ -34,8 +34,8 @@ namespace KPI.Tests
             _Run = Path.Combine(work, "run");
             Site = Path.Combine(work, "site");
             Bash("stop.sh", "");
-            Bash("rm", "-rf '" + work + "' && mkdir -p '" + work + "' && cp -r '" + Path.Combine(Root, "KPI/src") + "' '" + Site + "' && rm -rf '"
-                + Path.Combine(Site, "obj") + "' && sed -i 's/Database=kpi;/Database=kpi_test;/' '" + Path.Combine(Site, "Web.config") + "'");
+            Bash("rm", "-rf '" + work + "' && mkdir -p '" + work + "' && cp -r '" + Path.Combine(Root, "KPI/src") + "' '" + Site + "'"
+                + " && sed -i 's/Database=kpi;/Database=kpi_test;/' '" + Path.Combine(Site, "Web.config") + "'");
             Bash("start.sh", "");
         }
 
